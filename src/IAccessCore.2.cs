@@ -1,0 +1,4 @@
+using BRITEZA.IndexCenterCore.Common;
+namespace BRITEZA.IndexCenterCore
+{
+}

@@ -1,0 +1,14 @@
+using System;
+using BRITEZA.IndexCenterCore.Common;
+using BRITEZA.IDataProvision;
+using BRITEZA.IndexCenterCore;
+namespace BRITEZA.IndexCenterCore
+{
+    #region Index core
+
+    #region IndexAccess
+
+
+    #endregion
+    #endregion
+}
