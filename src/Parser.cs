@@ -1607,7 +1607,7 @@ namespace BRITEZA.IndexCenterCore
                 }
             }
             List<Expression> exprs = new List<Expression>();
-            for (; l != null && l != Expression.Null; l = l.Sibling)
+            for (; l != null && l != Expression.Null; l = (Expression)l.Sibling)
             {
                 exprs.Add((Expression)l);
             }

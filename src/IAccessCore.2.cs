@@ -1,4 +1,0 @@
-using BRITEZA.IndexCenterCore.Common;
-namespace BRITEZA.IndexCenterCore
-{
-}
