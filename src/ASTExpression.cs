@@ -153,7 +153,10 @@ namespace BRITEZA.IndexCenterCore
 
         public override string ToString()
         {
-            return string.Format("{0}", Const);
+            // A string constant carries NaN as its number and prints in its quotes.
+            if (float.IsNaN(Const.num))
+                return string.Format("'{0}'", Const.val);
+            return Const.num.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
     }
     //IDX

@@ -594,6 +594,12 @@ namespace BRITEZA.IndexCenterCore
                 object obj3 = declareStatement.varValues[i].AcceptVisitor(this, data);
                 Variables variables2 = obj3 as Variables;
                 Variables variables3 = obj2 as Variables;
+                // A scalar has no length and starts again from its declared value.
+                if (declareStatement.varLengths[i].IsNull && (variables2 != null))
+                {
+                    variables.RefValue(variables2);
+                    continue;
+                }
                 if (((obj2 == null) || (obj3 == null)) || ((variables3 == null) || (variables2 == null)))
                 {
                     variables.Length = 0;
@@ -668,8 +674,8 @@ namespace BRITEZA.IndexCenterCore
 
         /// <summary>
         /// Loop bounds are re-evaluated after each pass, so the body can move the end value. Both
-        /// bounds are exclusive, and the step is 1 up or down. For example, from 1 to 4 with
-        /// Increase runs for 1, 2 and 3.
+        /// bounds are inclusive, and the step is 1 up or down. For example, from 1 to 4 with
+        /// Increase runs for 1, 2, 3 and 4.
         /// </summary>
         object IAstVisitor.Visit(ForStatement forStatement, int data)
         {
@@ -686,7 +692,7 @@ namespace BRITEZA.IndexCenterCore
                 {
                     // Float stepping is exact only while values stay within float integer
                     // precision.
-                    for (float f3 = currentValue; f3 < num2; f3 += 1f)
+                    for (float f3 = currentValue; f3 <= num2; f3 += 1f)
                     {
                         this.unit.SymTable[forStatement.LoopVar].CurrentValue = f3;
                         for (INode node2 = node; (node2 != Statement.Null) && (node2 != null); node2 = node2.Sibling)
@@ -718,7 +724,7 @@ namespace BRITEZA.IndexCenterCore
                 }
                 else
                 {
-                    for (float f4 = currentValue; f4 > num2; f4 -= 1f)
+                    for (float f4 = currentValue; f4 >= num2; f4 -= 1f)
                     {
                         this.unit.SymTable[forStatement.LoopVar].CurrentValue = f4;
                         for (INode node3 = node; (node3 != Statement.Null) && (node3 != null); node3 = node3.Sibling)

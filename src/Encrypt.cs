@@ -39,7 +39,7 @@ namespace BRITEZA.IndexCenterCore
             {
                 k = k.Substring(0, 16);
             }
-            ASCIIEncoding.ASCII.GetBytes(k);
+            Key = ASCIIEncoding.ASCII.GetBytes(k);
         }
         private string k; 
         public int jiami(string sourcestr, out string deststr)   //生成加密后的密文

@@ -237,12 +237,9 @@ namespace BRITEZA.IndexCenterCore
         {
             for (int i = 0; i < x.Length; i++)
             {
-                // The round-trip format keeps every digit, and the text from the '.' on is parsed
-                // back into the caller's array. Example: 3.75 gives 0.75.
-                string s = x[i].ToString("R");
-                int point = s.IndexOf('.');
-                s = s.Substring(point);
-                float.TryParse(s, out x[i]);
+                // The part after the integer part is written back into the caller's array, sign
+                // kept. Example: 3.75 gives 0.75, -2.5 gives -0.5 and a whole number gives 0.
+                x[i] = x[i] - (float)Math.Truncate(x[i]);
             }
             return x;
         }
@@ -1185,7 +1182,7 @@ namespace BRITEZA.IndexCenterCore
                     {
                         if (x1 > 1)
                         {
-                            for (int j = 0; j < (n + 1); j++)
+                            for (int j = 0; j < (1 - n); j++)
                             {
                                 if ((i - j) < 0)
                                     break;
@@ -1195,7 +1192,7 @@ namespace BRITEZA.IndexCenterCore
                         }
                         else
                         {
-                            for (int j = 0; j < (n + 1); j++)
+                            for (int j = 0; j < (1 - n); j++)
                             {
                                 if ((i - j) < 0)
                                     break;
@@ -1675,7 +1672,7 @@ namespace BRITEZA.IndexCenterCore
         /// <returns></returns>
         public static float[] BETWEEN(float[] x, float[] y, float[] z)
         {
-            int length = x.Length;
+            int length = Math.Max(x.Length, Math.Max(y.Length, z.Length));
             float[] result = new float[length];
             for (int i = 0; i < length; i++)
                 result[i] = float.NaN;
@@ -1683,7 +1680,7 @@ namespace BRITEZA.IndexCenterCore
             {
                 //取得当前位置数值，当前只取一位，首位
                 float x1;
-                if (length == 1)
+                if (x.Length == 1)
                     x1 = x[0];
                 else
                     x1 = x[i];
@@ -1775,7 +1772,7 @@ namespace BRITEZA.IndexCenterCore
         /// <returns></returns>
         public static float[] IF(float[] x, float[] y, float[] z)
         {
-            int length = x.Length;
+            int length = Math.Max(x.Length, Math.Max(y.Length, z.Length));
 
             float[] result = new float[length];
             for (int i = 0; i < length; i++)
@@ -1784,7 +1781,7 @@ namespace BRITEZA.IndexCenterCore
             {
                 //取得当前位置数值
                 float x1;
-                if (length == 1)
+                if (x.Length == 1)
                     x1 = x[0];
                 else
                     x1 = x[i];
@@ -2813,8 +2810,8 @@ namespace BRITEZA.IndexCenterCore
             // Overwrites the caller's array in place.
             for (int i = 0; i < x.Length; i++)
             {
-                x[i] = x[i] / 60 * 100 + (x[i] % 60);
-                x[i] = (int)x[i];
+                int t = (int)x[i];
+                x[i] = t / 3600 * 10000 + t % 3600 / 60 * 100 + t % 60;
             }
             return x;
         }

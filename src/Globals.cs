@@ -32,6 +32,7 @@ namespace BRITEZA.IndexCenterCore
             tokenList.Add("WHILE", TokenType.WHILE);
             tokenList.Add("DO", TokenType.DO);
             tokenList.Add("BREAK", TokenType.BREAK);
+            tokenList.Add("CONTINUE", TokenType.CONTINUE);
             tokenList.Add("BEGIN", TokenType.BEGIN);
             tokenList.Add("END", TokenType.END);
             tokenList.Add("VARIABLE", TokenType.VARIABLE);
@@ -74,6 +75,7 @@ namespace BRITEZA.IndexCenterCore
             keywordList.Add("WHILE");
             keywordList.Add("DO");
             keywordList.Add("BREAK");
+            keywordList.Add("CONTINUE");
             keywordList.Add("AND");
             keywordList.Add("OR");
             keywordList.Add("NOT");

@@ -53,23 +53,26 @@ namespace BRITEZA.IndexCenterCore
         private Statement stmts()
         {
             // t keeps the first statement as the head of the list. p is the tail, and each new
-            // statement is chained through Sibling. Statements that return null are skipped, and
-            // the loop stops at END, at end of file or at the first error.
+            // statement is chained through Sibling. Statements that return null and empty
+            // statements are skipped, a BEGIN block is linked whole with p moved to its last
+            // statement, and the loop stops at END, at end of file or at the first error.
             Statement t = null, p = null;
             t = stmt();
-            p = t;
+            if (t == Statement.Null)
+                t = null;
+            for (p = t; p != null && p.Sibling != null; p = (Statement)p.Sibling) { }
             while (lexer.CurrentToken.kind != TokenType.ENDFILE && lexer.CurrentToken.kind != TokenType.END
                 && errors.count == 0)
             {
                 Statement q = null;
                 q = stmt();
-                // If the first statement was null, p stays null, so nothing after it is linked and
-                // only a null head is returned.
-                if (q != null && p != null)
+                if (q != null && q != Statement.Null)
                 {
-                    q.Sibling = Statement.Null;
-                    p.Sibling = q;
-                    p = q;
+                    if (p == null)
+                        t = q;
+                    else
+                        p.Sibling = q;
+                    for (p = q; p.Sibling != null; p = (Statement)p.Sibling) { }
                 }
             }
             return t;
@@ -107,6 +110,9 @@ namespace BRITEZA.IndexCenterCore
                     break;
                 case TokenType.BREAK:
                     t = break_stmt();
+                    break;
+                case TokenType.CONTINUE:
+                    t = continue_stmt();
                     break;
                 case TokenType.INPUT:
                     needParseExpStmt = false;
@@ -420,6 +426,8 @@ namespace BRITEZA.IndexCenterCore
                 Expect(TokenType.ELSE);
                 t.FalseStatement = stmt();
             }
+            else
+                t.FalseStatement = Statement.Null;
             return t;
         }
 
@@ -477,9 +485,9 @@ namespace BRITEZA.IndexCenterCore
                 {
                     if (complieunit.SymTable.ContainsKey(lexer.CurrentToken.val))
                     {
-                        // The duplicate is reported, but the method carries on and the Add below
-                        // adds the same key again.
-                        errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "相同名字的变量或者参数已经声明");
+                        // The duplicate is reported; the method carries on and the entry below
+                        // replaces the earlier one, so the error is returned rather than thrown.
+                        errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "相同名字的变量或者参数已经声明");
                     }
                     Variables v = new Variables();
                     v.VarType = VarType.VAR;
@@ -491,7 +499,7 @@ namespace BRITEZA.IndexCenterCore
                         Expression exp = ParseExpression();
                         if (exp == null || checkExpressionValueType(exp, lexer.CurrentToken.line, lexer.CurrentToken.col) != Value_Type.VAL)
                         {
-                            errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的数组声明");
+                            errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的数组声明");
                             return t;
                         }
                         t.varLengths.Add(exp);
@@ -499,7 +507,7 @@ namespace BRITEZA.IndexCenterCore
                         Expect(TokenType.RIDX);
                         if (lexer.CurrentToken.kind != TokenType.ASSIGN && lexer.CurrentToken.kind != TokenType.EQ)
                         {
-                            errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的数组声明");
+                            errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的数组声明");
                             return t;
                         }
                         lexer.NextToken();
@@ -507,7 +515,7 @@ namespace BRITEZA.IndexCenterCore
                         Value_Type tp = checkExpressionValueType(exp2, lexer.CurrentToken.line, lexer.CurrentToken.col);
                         if (tp != Value_Type.VAL && tp != Value_Type.STR)
                         {
-                            errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的数组声明");
+                            errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的数组声明");
                             return t;
                         }
                         switch (tp)
@@ -523,7 +531,7 @@ namespace BRITEZA.IndexCenterCore
                     {
                         if (lexer.CurrentToken.kind != TokenType.ASSIGN && lexer.CurrentToken.kind != TokenType.EQ)
                         {
-                            errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的变量声明");
+                            errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的变量声明");
                             return t;
                         }
                         lexer.NextToken();
@@ -540,9 +548,20 @@ namespace BRITEZA.IndexCenterCore
                             v.ValueType = Value_Type.VAL;
                             v.CurrentValue = (float)lexer.CurrentToken.literalValue;
                         }
+                        // The declared value is kept in the statement, with no length, so that
+                        // every evaluation starts the scalar from it.
+                        if (v.ValueType != Value_Type.UNKNOWN)
+                        {
+                            ConstExpression init = new ConstExpression();
+                            init.Const.num = v.ValueType == Value_Type.VAL ? v.CurrentValue : float.NaN;
+                            init.Const.val = v.CurrentStrValue;
+                            t.varNames.Add(v.Name);
+                            t.varLengths.Add(Expression.Null);
+                            t.varValues.Add(init);
+                        }
                         lexer.NextToken();
                     }
-                    complieunit.SymTable.Add(v.Name, v);
+                    complieunit.SymTable[v.Name] = v;
                     if (lexer.CurrentToken.kind == TokenType.COMMA)
                     {
                         Expect(TokenType.COMMA);
@@ -555,13 +574,13 @@ namespace BRITEZA.IndexCenterCore
                     }
                     else
                     {
-                        errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "变量声明语法错误");
+                        errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "变量声明语法错误");
                         return t;
                     }
                 }
                 else
                 {
-                    errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的数组声明");
+                    errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的数组声明");
                     lexer.NextToken();
                     return t;
                 }
@@ -589,7 +608,7 @@ namespace BRITEZA.IndexCenterCore
                     {
                         if (complieunit.SymTable[lexer.CurrentToken.val].VarType != VarType.PARA)
                         {
-                            errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "相同名字的变量或输出已经声明");
+                            errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "相同名字的变量或输出已经声明");
                             return new DeclareStatement();
                         }
                         Parameters pp = (Parameters)complieunit.SymTable[lexer.CurrentToken.val];
@@ -610,7 +629,7 @@ namespace BRITEZA.IndexCenterCore
                         }
                         else
                         {
-                            errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的参数声明");
+                            errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的参数声明");
                             return new DeclareStatement();
                         }
                         if (lexer.CurrentToken.kind == TokenType.RPAREN)
@@ -630,7 +649,7 @@ namespace BRITEZA.IndexCenterCore
                                 }
                                 else
                                 {
-                                    errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的参数声明");
+                                    errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的参数声明");
                                     return new DeclareStatement();
                                 }
                             }
@@ -649,7 +668,7 @@ namespace BRITEZA.IndexCenterCore
                                     }
                                     else
                                     {
-                                        errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的参数声明");
+                                        errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的参数声明");
                                         return new DeclareStatement();
                                     }
                                 }
@@ -666,7 +685,7 @@ namespace BRITEZA.IndexCenterCore
                                     }
                                     else
                                     {
-                                        errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的参数声明");
+                                        errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的参数声明");
                                         return new DeclareStatement();
                                     }
                                     Expect(TokenType.RPAREN);
@@ -676,7 +695,7 @@ namespace BRITEZA.IndexCenterCore
                     }
                     else
                     {
-                        errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的参数声明");
+                        errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的参数声明");
                         return new DeclareStatement();
                     }
                     //之前使用参数直接替换，将导致出现同名变量时，引用关系无法保持
@@ -706,13 +725,13 @@ namespace BRITEZA.IndexCenterCore
                     }
                     else
                     {
-                        errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "变量声明语法错误");
+                        errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "变量声明语法错误");
                         return new DeclareStatement();
                     }
                 }
                 else
                 {
-                    errors.Error(lexer.CurrentToken.col, lexer.CurrentToken.line, "错误的数组声明");
+                    errors.Error(lexer.CurrentToken.line, lexer.CurrentToken.col, "错误的数组声明");
                     return new DeclareStatement();
                 }
             } while (next);
@@ -1493,7 +1512,7 @@ namespace BRITEZA.IndexCenterCore
                 {
                     IDXExpression exp = new IDXExpression();
                     exp.IDX = lexer.CurrentToken.val;
-                    exp.TimeOffset = null;
+                    exp.TimeOffset = Expression.Null;
                     exp.ExpValueType = complieunit.SymTable[idOrFun].ValueType;
                     lexer.NextToken();
                     return exp;
