@@ -26,14 +26,13 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         public static Color GetColorByString(string s)
         {
-            if (s == null || !s.StartsWith("COLOR", StringComparison.OrdinalIgnoreCase) || s.Length == 5)
+            if (!s.StartsWith("COLOR", StringComparison.OrdinalIgnoreCase))
                 return Color.Empty;
             string name = s.Substring(5);
-            int rgb;
-            if (name.Length == 6 && int.TryParse(name, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgb))
-                return GetColor(name);
-            Color c = Color.FromName(name);
-            return c.IsKnownColor ? c : Color.Empty;
+            Color c = name.Length == 6 ? GetColor(name) : Color.Empty;
+            if (c.IsEmpty && Color.FromName(name).IsKnownColor)
+                c = Color.FromName(name);
+            return c;
         }
 
         /// <summary>
