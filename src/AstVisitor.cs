@@ -317,7 +317,8 @@ namespace BRITEZA.IndexCenterCore
         {
             int num = (int) from_type;
             int num2 = (int) to_type;
-            if (num == num2)
+            // A line that is absent or produced no data stays null, as in the same time frame.
+            if ((num == num2) || (var == null))
             {
                 return var;
             }

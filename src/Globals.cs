@@ -46,7 +46,7 @@ namespace BRITEZA.IndexCenterCore
             tokenList.Add("REFLINE", TokenType.REFLINE);
             tokenList.Add(",", TokenType.COMMA);
             tokenList.Add(";", TokenType.SEMI);
-            tokenList.Add("+", TokenType.AND);
+            tokenList.Add("+", TokenType.PLUS);
             tokenList.Add("-", TokenType.MINUS);
             tokenList.Add("*", TokenType.MUL);
             tokenList.Add("/", TokenType.DIV);
@@ -105,8 +105,8 @@ namespace BRITEZA.IndexCenterCore
             #endregion
             #region 初始化函数指针
             // Methods are looked up by the first alias only, so that name must match a public
-            // static method exactly. Any exception ends the loop, and later definitions get no
-            // method, invoker or check function.
+            // static method exactly. An exception skips only the rest of that definition; later
+            // definitions still get their method, invoker and check function.
             for (int i = 0; i < CommonDefinition.FunctionsDefintion.Length; i++)
             {
                 try
@@ -149,7 +149,7 @@ namespace BRITEZA.IndexCenterCore
                 }
                 catch
                 {
-                    break;
+                    continue;
                 }
             }
             #endregion

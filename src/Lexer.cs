@@ -265,8 +265,8 @@ namespace BRITEZA.IndexCenterCore
                 float value2;
                 if (hex)
                 {
-                    int d;
-                    if (!int.TryParse(digit, NumberStyles.HexNumber, null, out d))
+                    uint d;
+                    if (!uint.TryParse(digit, NumberStyles.HexNumber, null, out d))
                     {
 
                         errors.Error(num, x, String.Format("{0} 无法转化为16进制数字", digit));
@@ -316,7 +316,7 @@ namespace BRITEZA.IndexCenterCore
                 originalValue.Append(c);
                 sb.Append(c);
             }
-            if (!flag)
+            if (!flag && ch == -1)
             {
                 errors.Error(num, x, String.Format("字符串中出现文件终结符"));
             }
@@ -352,7 +352,7 @@ namespace BRITEZA.IndexCenterCore
                 originalValue.Append(c);
                 sb.Append(c);
             }
-            if (!flag)
+            if (!flag && ch == -1)
             {
                 errors.Error(num, x, String.Format("字符串中出现文件终结符"));
             }

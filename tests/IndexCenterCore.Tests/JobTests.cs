@@ -213,6 +213,15 @@ namespace IndexCenterCore.Tests
             Assert.Equal(new float[] { 22, 22, 22, 22, 32, 32, 32, 32, 32, 30 }, result.Lines[3].CurrentValues);
             Assert.Equal(new float[] { 20, 21, 23, 23, 24, 25, 26, 27, 28, 29 }, result.Lines[4].CurrentValues);
             Assert.Equal(new float[] { 0, 0, 0, 7, 0, 0, 9, 0, 0, 0 }, result.Lines[5].CurrentValues);
+            Signal.CheckInvokeString = false;
+            try
+            {
+                Assert.Equal(15f, Evaluate("A:\"REFBASE.NONE#WEEK\";B:C;").Lines[1].CurrentValues[9]);
+            }
+            finally
+            {
+                Signal.CheckInvokeString = true;
+            }
         }
 
         [Fact]

@@ -38,6 +38,7 @@ namespace IndexCenterCore.Tests
         [InlineData("A:MA('x',5);", 1, 3, "MA 错误的参数类型")]
         [InlineData("A:C;\nIF C>O THEN K:=1;", 2, 1, "IF条件只能为单值")]
         [InlineData("A:C\nB:O;", 2, 1, "缺少 分号")]
+        [InlineData("A:C;\nINPUT:N 5;", 2, 9, "错误的参数声明")]
         [InlineData("A:C,FOO;", 1, 5, "错误的线型设置函数: FOO")]
         [InlineData("A:C,COLORXYZ;", 1, 5, "颜色值错误")]
         [InlineData("A:C;K:=1;K:1;K:2;", 1, 14, "重复输出同名!")]
