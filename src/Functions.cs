@@ -308,9 +308,9 @@ namespace BRITEZA.IndexCenterCore
         public static float[] SGN(float[] x)
         {
             float[] r = new float[x.Length];
-            // Math.Sign gives -1, 0 or 1 and throws ArithmeticException when the value is NaN.
+            // Math.Sign gives -1, 0 or 1; a NaN value, on which it would throw, stays NaN.
             for (int i = 0; i < r.Length; i++)
-                r[i] = Math.Sign(x[i]);
+                r[i] = float.IsNaN(x[i]) ? float.NaN : Math.Sign(x[i]);
             return r;
         }
         public static float[] SQRT(float[] x)
@@ -333,11 +333,11 @@ namespace BRITEZA.IndexCenterCore
             int r = 0;
             do
             {
-                // Random.Next(n) returns values from 0 to n-1 and 0 is rejected, so n must be at
-                // least 2 or the loop never ends. The generator is seeded from the tick count, so
+                // Random.Next(n) returns values from 0 to n-1 and 0 is rejected; below 2 there is
+                // no other value, so 0 is returned. The generator is seeded from the tick count, so
                 // calls within the same tick repeat.
                 r = rnd.Next((int)n);
-            } while (r == 0);
+            } while (r == 0 && n > 1);
             return r;
         }
         public static float[] REVERSE(float[] x)
@@ -954,8 +954,9 @@ namespace BRITEZA.IndexCenterCore
             Queue<float> q = new Queue<float>();
             for (int i = 0; i < x.Length; i++)
             {
-                // The queue holds at most n values; 1 means no value in the window is lower.
-                if (q.Count == n)
+                // The queue holds at most n values, or all of them when n is 0; 1 means no value in
+                // the window is lower.
+                if (n > 0 && q.Count == n)
                     q.Dequeue();
                 q.Enqueue(x[i]);
                 r[i] = 1;
@@ -1032,7 +1033,7 @@ namespace BRITEZA.IndexCenterCore
                 }
                 for (int i = (result.Length - 1); i >= n; i--)
                     result[i] = result[i - n];
-                for (int i = 0; i < n; i++)
+                for (int i = 0; i < n && i < result.Length; i++)
                     result[i] = float.NaN;
                 return result;
             }
@@ -1460,12 +1461,14 @@ namespace BRITEZA.IndexCenterCore
                 float s = 0;
                 float s1 = 0;
                 float s2 = 0;
+                float sx = 0;
                 // Before n bars exist, the regression runs over every bar from the first one up to
-                // i.
+                // i, with their own mean, since MA has none yet.
                 if (i < n)
                 {
                     for (int j = 0; j <= i; j++)
                     {
+                        sx += x[j];
                         // Least-squares slope using bar positions t = j+1 as the x values: (sum of
                         // t*x minus sum of t times the mean of x) divided by (sum of t squared
                         // minus count times the mean of t squared).
@@ -1473,7 +1476,7 @@ namespace BRITEZA.IndexCenterCore
                         s1 += (j + 1);
                         s2 += (float)Math.Pow((j + 1), 2);
                     }
-                    s = s - s1 * MAX[i];
+                    s = s - s1 * sx / (i + 1);
                     s2 = s2 - (i + 1) * (float)Math.Pow((s1 / (i + 1)), 2);
                     float value = s / s2;
                     // A zero denominator, as with a single point, yields a slope of 0 instead of a
@@ -1544,17 +1547,19 @@ namespace BRITEZA.IndexCenterCore
 
 
                 float sum = 0;
+                float sx = 0;
                 if (i < n)
                 {
                     for (int j = 0; j <= i; j++)
                     {
                         sum += j + 1;
+                        sx += x[j];
                     }
                     // Intercept = mean of x minus mean position times slope, with positions
-                    // counted as j+1 to match SLOPE.
+                    // counted as j+1 to match SLOPE; the mean is taken here, since MA has none yet.
                     float N = sum / (i + 1);
 
-                    float value = MAX[i] - N * SLOPEX[i];
+                    float value = sx / (i + 1) - N * SLOPEX[i];
                     r.Add(value);
                 }
                 else
@@ -1980,7 +1985,7 @@ namespace BRITEZA.IndexCenterCore
             for (int i = 0; i < length; i++)
             {
                 //必须xy判断结果一致
-                if ((!float.IsNaN(x[i])) && (!float.IsNaN(y[i])))
+                if ((!float.IsNaN(x[i])) && (!float.IsNaN(y[y.Length == 1 ? 0 : i])))
                 {
                     begin = i;
                     break;
@@ -1996,12 +2001,12 @@ namespace BRITEZA.IndexCenterCore
                     //这时候开始判断前面条件不成立
                     for (int j = i - n; j < i; j++)
                     {
-                        if (x[j] > y[j])
+                        if (x[j] > y[y.Length == 1 ? 0 : j])
                         {
                             result[i] = 0;
                             break;
                         }
-                        if (x[i] > y[i])
+                        if (x[i] > y[y.Length == 1 ? 0 : i])
                             result[i] = 1;
                         else
                             result[i] = 0;
@@ -2146,7 +2151,7 @@ namespace BRITEZA.IndexCenterCore
             if (n == 0)
                 n = x.Length;
             if (n == 1)
-                return x;
+                return new float[x.Length];
             if (x.Length==0)
                 return null;
             float[] result = new float[x.Length];
@@ -2196,9 +2201,9 @@ namespace BRITEZA.IndexCenterCore
 
             if (n == 0)
                 n = x.Length;
-            // n of 1 returns the input itself, not a zero variance.
+            // n of 1 gives a zero variance, in a new array.
             if (n == 1)
-                return x;
+                return new float[x.Length];
             if (x.Length==0)
                 return null;
             float[] result = new float[x.Length];
@@ -2223,7 +2228,7 @@ namespace BRITEZA.IndexCenterCore
             if (n == 0)
                 n = x.Length;
             if (n == 1)
-                return x;
+                return new float[x.Length];
             if (x.Length==0)
                 return null;
             float[] result = new float[x.Length];
@@ -2282,9 +2287,11 @@ namespace BRITEZA.IndexCenterCore
 
             if (n == 0)
             {
+                totalx[begin] = x[begin];
+                totaly[begin] = y[begin];
                 for (int i = (begin + 1); i < length; i++)
                 {
-                    int currentn = i - begin;
+                    int currentn = i - begin + 1;
                     totalx[i] = totalx[i - 1] + x[i];
                     totaly[i] = totaly[i - 1] + y[i];
                     int tempbegin = begin;
@@ -2358,9 +2365,11 @@ namespace BRITEZA.IndexCenterCore
 
             if (n == 0)
             {
+                totalx[begin] = x[begin];
+                totaly[begin] = y[begin];
                 for (int i = (begin + 1); i < length; i++)
                 {
-                    int currentn = i - begin;
+                    int currentn = i - begin + 1;
                     totalx[i] = totalx[i - 1] + x[i];
                     totaly[i] = totaly[i - 1] + y[i];
                     int tempbegin = begin;
@@ -3052,7 +3061,7 @@ namespace BRITEZA.IndexCenterCore
 
             try
             {
-                string str = s.Substring(n, m);
+                string str = s.Substring(n, Math.Min(m, s.Length - n));
                 return str;
             }
             catch

@@ -178,8 +178,9 @@ namespace BRITEZA.IndexCenterCore
 
                         if (float.IsNaN(tempN))
                         {
-                            // A NaN start price skips the bar, and movetool has already been
-                            // cleared at this point.
+                            // A NaN start price skips the bar and leaves no start pending, so the
+                            // next valid x opens the segment.
+                            movetool = true;
                             continue;
                         }
 

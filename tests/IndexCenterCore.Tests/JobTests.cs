@@ -157,6 +157,8 @@ namespace IndexCenterCore.Tests
             new object[] { 500000f, 400000f, 450000f, 500000f, 5000f, 0f })]
         [InlineData("X1:DATACOUNT;X2:SYSPARAM(3);X3:COLORRGB(255,0,16);X4:CURRENTDATE>1240000;", 0,
             new object[] { 10f, 10f, 16711696f, 1f })]
+        [InlineData("X1:SGN(MA(C,3)-10);X2:LOD(C,0);X3:REF(C,20);X4:COVAR(C,O,0);X5:RELATE(C,O,0);X6:LONGCROSS(C,11,2);X7:RAND(1);", 2,
+            new object[] { 1f, 3f, float.NaN, 2f, 0.9607689f, 1f, 0f })]
         public void BuiltInFunctionsOfEachCategory(string formula, int bar, object[] expected)
         {
             IndexResultSet result = Evaluate(formula);
@@ -176,6 +178,7 @@ namespace IndexCenterCore.Tests
         [InlineData("DRAWNUMBER(C>15,H,C,1);", PaintingElementType.NUMBER, PositionType.DayLine, "8:16.5")]
         [InlineData("DRAWICON(C>15,L,3);", PaintingElementType.ICON, PositionType.DayLine, "8:15")]
         [InlineData("DRAWLINE(C>O,H,C<O,L,1);", PaintingElementType.DRAWLINE, PositionType.DayLine, "2:12.5 3:10.5 5:14.5 6:11.5 8:16.5 9:14.5")]
+        [InlineData("DRAWLINE(C>O,MA(H,3),C<O,L,1);", PaintingElementType.DRAWLINE, PositionType.DayLine, "2:11.5 3:10.5 5:13.5 6:11.5 8:15.5 9:14.5")]
         [InlineData("DRAWSL(C>15,C,1,2,0);", PaintingElementType.SL, PositionType.DayLine, "8:16")]
         [InlineData("DRAWTEXTEX(1,0,10,20,'hi');", PaintingElementType.TEXT, PositionType.DayLineMainFrame, "10:20")]
         [InlineData("DRAWBKBMP(1,'bg.bmp');", PaintingElementType.BMP, PositionType.SinglePoint, "")]
