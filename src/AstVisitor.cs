@@ -13,10 +13,10 @@ namespace BRITEZA.IndexCenterCore
         private bool iscontinue;
         private IComplieUnit unit;
 
-        public AstVisitor(IComplieUnit cUnit, bool b)
+        public AstVisitor(IComplieUnit cUnit, bool drawing)
         {
             this.unit = cUnit;
-            this.calcForDrawing = b;
+            this.calcForDrawing = drawing;
         }
 
         /// <summary>
@@ -33,18 +33,16 @@ namespace BRITEZA.IndexCenterCore
             int length = paramList.Length;
             for (int i = 0; i < length; i++)
             {
-                object obj2 = paramList[i].AcceptVisitor(this, 0);
-                if (obj2 == null)
+                Variables variables = (Variables) paramList[i].AcceptVisitor(this, 0);
+                if (variables == null)
                 {
                     return null;
                 }
-                Variables variables = (Variables) obj2;
                 switch (variables.ValueType)
                 {
                     case Value_Type.SINGLE:
                     {
-                        float currentValue = variables.CurrentValue;
-                        list.Add(currentValue);
+                        list.Add(variables.CurrentValue);
                         break;
                     }
                 }
@@ -64,78 +62,66 @@ namespace BRITEZA.IndexCenterCore
                 return null;
             }
             int length = parameters.Length;
-            int num2 = paramList.Length;
+            int argCount = paramList.Length;
             // The array is sized to the method's parameter count, not to the argument count.
             // Trailing slots stay null for the caller to fill, as the drawing element or the
             // defaults are. More arguments than parameters would overrun this array.
-            object[] objArray = new object[length];
-            for (int i = 0; i < num2; i++)
+            object[] args = new object[length];
+            for (int i = 0; i < argCount; i++)
             {
-                object obj2 = paramList[i].AcceptVisitor(this, 0);
-                if (obj2 == null)
+                Variables variables = (Variables) paramList[i].AcceptVisitor(this, 0);
+                if (variables == null)
                 {
                     return null;
                 }
-                Variables variables = (Variables) obj2;
-                ParameterInfo info = parameters[i];
-                Type parameterType = info.ParameterType;
-                object obj3 = null;
+                Type parameterType = parameters[i].ParameterType;
+                object arg = null;
                 if (parameterType == typeof(float[]))
                 {
-                    Value_Type valueType = variables.ValueType;
-                    switch (valueType)
+                    switch (variables.ValueType)
                     {
                         case Value_Type.MULTIPLE:
                         {
-                            float[] currentValues = variables.CurrentValues;
-                            obj3 = currentValues;
+                            arg = variables.CurrentValues;
                             break;
                         }
                         case Value_Type.SINGLE:
                         {
-                            float[] singleArray2 = new float[1];
-                            singleArray2[0] = variables.CurrentValue;
-                            obj3 = singleArray2;
+                            arg = new float[] { variables.CurrentValue };
                             break;
                         }
                     }
                 }
                 else if (parameterType == typeof(float))
                 {
-                    Value_Type type2 = variables.ValueType;
-                    switch (type2)
+                    switch (variables.ValueType)
                     {
                         case Value_Type.MULTIPLE:
                         {
                             // A series passed where a scalar is expected contributes its last bar
                             // only. Length must be at least 1.
-                            float currentValue = variables.CurrentValues[variables.Length - 1];
-                            obj3 = currentValue;
+                            arg = variables.CurrentValues[variables.Length - 1];
                             break;
                         }
                         case Value_Type.SINGLE:
                         {
-                            float num5 = variables.CurrentValue;
-                            obj3 = num5;
+                            arg = variables.CurrentValue;
                             break;
                         }
                     }
                 }
                 else if (parameterType == typeof(int))
                 {
-                    Value_Type type3 = variables.ValueType;
-                    switch (type3)
+                    switch (variables.ValueType)
                     {
                         case Value_Type.MULTIPLE:
                         {
-                            int num8 = (int) variables.CurrentValues[variables.Length - 1];
-                            obj3 = num8;
+                            arg = (int) variables.CurrentValues[variables.Length - 1];
                             break;
                         }
                         case Value_Type.SINGLE:
                         {
-                            int num7 = (int) variables.CurrentValue;
-                            obj3 = num7;
+                            arg = (int) variables.CurrentValue;
                             break;
                         }
                     }
@@ -144,26 +130,23 @@ namespace BRITEZA.IndexCenterCore
                 {
                     if (variables.ValueType == Value_Type.STRING)
                     {
-                        obj3 = variables.CurrentStrValue;
+                        arg = variables.CurrentStrValue;
                     }
                     // For DRAWICON, numeric arguments in a string slot are passed as int. This
                     // overrides the string set just above, so an icon may be given by number or by
                     // name.
                     if (method.Name == "DRAWICON")
                     {
-                        Value_Type type4 = variables.ValueType;
-                        switch (type4)
+                        switch (variables.ValueType)
                         {
                             case Value_Type.MULTIPLE:
                             {
-                                int num3 = (int) variables.CurrentValues[variables.Length - 1];
-                                obj3 = num3;
+                                arg = (int) variables.CurrentValues[variables.Length - 1];
                                 break;
                             }
                             case Value_Type.SINGLE:
                             {
-                                int num4 = (int) variables.CurrentValue;
-                                obj3 = num4;
+                                arg = (int) variables.CurrentValue;
                                 break;
                             }
                         }
@@ -171,18 +154,18 @@ namespace BRITEZA.IndexCenterCore
                 }
                 else if ((parameterType == typeof(Color)) && (variables.ValueType == Value_Type.COLOR))
                 {
-                    Color c = Util.GetColorByString(variables.CurrentStrValue);
-                    obj3 = c;
+                    arg = Util.GetColorByString(variables.CurrentStrValue);
                 }
                 // An argument that cannot be converted to the declared parameter type aborts the
                 // whole conversion, and the caller then skips the call.
-                if (obj3 == null)
+                if (arg == null)
                 {
                     return null;
                 }
-                objArray[i] = obj3;
+                args[i] = arg;
             }
-            return objArray;
+            return args;
+
         }
 
         /// <summary>
@@ -195,7 +178,7 @@ namespace BRITEZA.IndexCenterCore
         private Variables Calc(Variables left, Variables right, TokenType type)
         {
             Variables variables = null;
-            Value_Type valueType = (left == null) ? Value_Type.NONE : left.ValueType;
+            Value_Type leftType = (left == null) ? Value_Type.NONE : left.ValueType;
             if (left == null && type == TokenType.NOT)
             {
                 variables = right;
@@ -203,16 +186,14 @@ namespace BRITEZA.IndexCenterCore
                 {
                     if (variables.ValueType == Value_Type.MULTIPLE)
                     {
-                        float[] currentValues = variables.CurrentValues;
-                        variables.CurrentValues = Util.CalcNotValue(currentValues);
+                        variables.CurrentValues = Util.CalcNotValue(variables.CurrentValues);
                     }
                     else if (variables.ValueType == Value_Type.SINGLE)
                     {
                         // NOT rounds to 3 decimals first, so values such as 0.0004 count as zero
                         // and give 1.
-                        float num2 = (float) Math.Round((double) variables.CurrentValue, 3, MidpointRounding.ToEven);
-                        num2 = (num2 == 0f) ? 1f : 0f;
-                        variables.CurrentValue = num2;
+                        float rounded = (float) Math.Round(variables.CurrentValue, 3, MidpointRounding.ToEven);
+                        variables.CurrentValue = (rounded == 0f) ? 1f : 0f;
                     }
                     else
                     {
@@ -226,36 +207,31 @@ namespace BRITEZA.IndexCenterCore
                 {
                     return null;
                 }
-                Value_Type type3 = right.ValueType;
-                if ((valueType == Value_Type.MULTIPLE) && (type3 == Value_Type.MULTIPLE))
+                Value_Type rightType = right.ValueType;
+                if ((leftType == Value_Type.MULTIPLE) && (rightType == Value_Type.MULTIPLE))
                 {
                     variables = left;
-                    float[] numArray2 = left.CurrentValues;
-                    float[] numArray = right.CurrentValues;
-                    left.CurrentValues = Util.CalcMToM(numArray2, numArray, type);
+                    left.CurrentValues = Util.CalcMToM(left.CurrentValues, right.CurrentValues, type);
                 }
-                else if ((valueType == Value_Type.MULTIPLE) && (type3 == Value_Type.SINGLE))
+                else if ((leftType == Value_Type.MULTIPLE) && (rightType == Value_Type.SINGLE))
                 {
                     variables = left;
-                    float[] numArray3 = left.CurrentValues;
-                    float num6 = right.CurrentValue;
-                    variables.CurrentValues = Util.CalcMToOne(numArray3, num6, type, false);
+                    variables.CurrentValues = Util.CalcMToOne(left.CurrentValues, right.CurrentValue, type, false);
                 }
-                else if ((valueType == Value_Type.SINGLE) && (type3 == Value_Type.MULTIPLE))
+                else if ((leftType == Value_Type.SINGLE) && (rightType == Value_Type.MULTIPLE))
                 {
                     variables = right;
-                    float[] numArray4 = right.CurrentValues;
-                    float num4 = left.CurrentValue;
-                    variables.CurrentValues = Util.CalcMToOne(numArray4, num4, type, true);
+                    variables.CurrentValues = Util.CalcMToOne(right.CurrentValues, left.CurrentValue, type, true);
                 }
-                else if ((valueType == Value_Type.SINGLE) && (type3 == Value_Type.SINGLE))
+                else if ((leftType == Value_Type.SINGLE) && (rightType == Value_Type.SINGLE))
                 {
                     variables = left;
                     variables.CurrentValue = Util.CalcSingleValue(left.CurrentValue, right.CurrentValue, type);
                 }
                 else
                 {
-                    if ((valueType != Value_Type.STRING) || (type3 != Value_Type.STRING))
+                    if ((leftType != Value_Type.STRING) || (rightType != Value_Type.STRING))
+
                     {
                         return null;
                     }
@@ -276,35 +252,35 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         private Variables changeVarValuesByDate(Variables var, long[] from_dates, long[] to_dates)
         {
-            float[] numArray = new float[to_dates.Length];
-            int num = 0;
-            int index = 0;
-            float num3 = float.NaN;
-            while (num < to_dates.Length)
+            float[] values = new float[to_dates.Length];
+            int toIndex = 0;
+            int fromIndex = 0;
+            float last = float.NaN;
+            while (toIndex < to_dates.Length)
             {
-                if (index >= from_dates.Length)
+                if (fromIndex >= from_dates.Length)
                 {
-                    numArray[num++] = num3;
+                    values[toIndex++] = last;
                 }
-                else if (from_dates[index] < to_dates[num])
+                else if (from_dates[fromIndex] < to_dates[toIndex])
                 {
-                    index++;
+                    fromIndex++;
                 }
-                else if (from_dates[index] == to_dates[num])
+                else if (from_dates[fromIndex] == to_dates[toIndex])
                 {
-                    numArray[num] = var.CurrentValues[index];
-                    num3 = var.CurrentValues[index];
-                    num++;
+                    values[toIndex] = var.CurrentValues[fromIndex];
+                    last = var.CurrentValues[fromIndex];
+                    toIndex++;
                 }
                 else
                 {
-                    num3 = var.CurrentValues[index];
-                    numArray[num] = num3;
-                    num++;
+                    last = var.CurrentValues[fromIndex];
+                    values[toIndex] = last;
+                    toIndex++;
                 }
             }
-            var.CurrentValues = numArray;
-            var.Length = numArray.Length;
+            var.CurrentValues = values;
+            var.Length = values.Length;
             return var;
         }
 
@@ -315,10 +291,8 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         private Variables changetoAnotherDATA_TYPE(Variables var, DATA_TYPE from_type, DATA_TYPE to_type)
         {
-            int num = (int) from_type;
-            int num2 = (int) to_type;
             // A line that is absent or produced no data stays null, as in the same time frame.
-            if ((num == num2) || (var == null))
+            if ((from_type == to_type) || (var == null))
             {
                 return var;
             }
@@ -326,35 +300,35 @@ namespace BRITEZA.IndexCenterCore
             // computed on, or the index walk reads values against the wrong bars.
             long[] from_dates = Globals.ifscript.GetDateArray(Functions.StockInfo, from_type, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
             long[] to_dates = Globals.ifscript.GetDateArray(Functions.StockInfo, to_type, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
-            float[] numArray3 = new float[to_dates.Length];
-            int index = 0;
-            int num4 = 0;
-            float num5 = float.NaN;
-            while (index < to_dates.Length)
+            float[] values = new float[to_dates.Length];
+            int toIndex = 0;
+            int fromIndex = 0;
+            float last = float.NaN;
+            while (toIndex < to_dates.Length)
             {
-                if (num4 >= from_dates.Length)
+                if (fromIndex >= from_dates.Length)
                 {
-                    numArray3[index++] = num5;
+                    values[toIndex++] = last;
                 }
-                else if (from_dates[num4] < to_dates[index])
+                else if (from_dates[fromIndex] < to_dates[toIndex])
                 {
-                    num4++;
+                    fromIndex++;
                 }
-                else if (from_dates[num4] == to_dates[index])
+                else if (from_dates[fromIndex] == to_dates[toIndex])
                 {
-                    numArray3[index] = var.CurrentValues[num4];
-                    num5 = var.CurrentValues[num4];
-                    index++;
+                    values[toIndex] = var.CurrentValues[fromIndex];
+                    last = var.CurrentValues[fromIndex];
+                    toIndex++;
                 }
                 else
                 {
-                    num5 = var.CurrentValues[num4];
-                    numArray3[index] = num5;
-                    index++;
+                    last = var.CurrentValues[fromIndex];
+                    values[toIndex] = last;
+                    toIndex++;
                 }
             }
-            var.CurrentValues = numArray3;
-            var.Length = numArray3.Length;
+            var.CurrentValues = values;
+            var.Length = values.Length;
             return var;
         }
 
@@ -403,13 +377,12 @@ namespace BRITEZA.IndexCenterCore
         {
             Variables variables = new Variables();
             variables.ValueType = Value_Type.MULTIPLE;
-            long[] dateArray = Globals.ifscript.GetDateArray(Functions.StockInfo, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
+            long[] dates = Globals.ifscript.GetDateArray(Functions.StockInfo, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
             variables.CurrentValues = Globals.ifscript.GetQuoteData(s, data, Functions.BonusType, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
-            long[] to_dates = Globals.ifscript.GetDateArray(s, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
-            // The from/to arguments look swapped against the parameter names, but they are passed
-            // correctly. The other stock's own dates are the source, and the current stock's dates
-            // are the target grid.
-            variables = this.changeVarValuesByDate(variables, to_dates, dateArray);
+            long[] otherDates = Globals.ifscript.GetDateArray(s, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
+            // The other stock's own dates are the source, and the current stock's dates are the
+            // target grid.
+            variables = this.changeVarValuesByDate(variables, otherDates, dates);
             if (variables.CurrentValues != null)
             {
                 return variables;
@@ -468,10 +441,10 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         private DateTime GetDateTimeByNum(int date)
         {
-            int year = date / 0x2710;
-            int num2 = (date - (year * 0x2710)) / 100;
-            int day = (date - (year * 0x2710)) - (num2 * 100);
-            return new DateTime(year, num2, day);
+            int year = date / 10000;
+            int month = (date - (year * 10000)) / 100;
+            int day = (date - (year * 10000)) - (month * 100);
+            return new DateTime(year, month, day);
         }
 
         /// <summary>
@@ -482,64 +455,60 @@ namespace BRITEZA.IndexCenterCore
         object IAstVisitor.Visit(AssignStatement assignStatement, int data)
         {
             IDXExpression identifier = assignStatement.IDXExpression;
-            Expression expression = assignStatement.AssignExpression;
             // An Id other than -1 replaces the incoming id, so nested drawing calls pick the
             // painting element belonging to this statement.
             if (assignStatement.Id != -1)
             {
                 data = assignStatement.Id;
             }
-            object obj2 = expression.AcceptVisitor(this, data);
-            string iDX = identifier.IDX;
-            if (obj2 == null)
+            Variables value = assignStatement.AssignExpression.AcceptVisitor(this, data) as Variables;
+            if (value == null)
             {
                 return null;
             }
-            Variables variables = obj2 as Variables;
-            Variables variables2 = unit.SymTable[iDX];
+            Variables target = unit.SymTable[identifier.IDX];
             if ((identifier.TimeOffset != null) && (identifier.TimeOffset != Expression.Null))
             {
                 // An index outside 1..Length is ignored without error, and nothing is written.
-                Variables variables3 = (Variables) identifier.TimeOffset.AcceptVisitor(this, data);
-                int index = (int) variables3.CurrentValue;
-                if ((index <= variables2.Length) && (index > 0))
+                Variables offset = (Variables) identifier.TimeOffset.AcceptVisitor(this, data);
+                int index = (int) offset.CurrentValue;
+                if ((index <= target.Length) && (index > 0))
                 {
-                    if ((variables2.ValueType == Value_Type.ARRAY) || (variables2.ValueType == Value_Type.MULTIPLE))
+                    if ((target.ValueType == Value_Type.ARRAY) || (target.ValueType == Value_Type.MULTIPLE))
                     {
-                        variables2.CurrentValues[index - 1] = variables.CurrentValue;
+                        target.CurrentValues[index - 1] = value.CurrentValue;
                     }
-                    else if (variables2.ValueType == Value_Type.STRARRAY)
+                    else if (target.ValueType == Value_Type.STRARRAY)
                     {
-                        variables2.CurrentStrValues[index - 1] = variables.CurrentStrValue;
+                        target.CurrentStrValues[index - 1] = value.CurrentStrValue;
                     }
                 }
                 return null;
             }
             // Assigning to a whole declared array broadcasts one scalar into every slot rather
             // than replacing the array.
-            switch (variables2.ValueType)
+            switch (target.ValueType)
             {
                 case Value_Type.ARRAY:
                 {
-                    float[] currentValues = variables2.CurrentValues;
-                    for (int i = 0; i < variables2.Length; i++)
+                    for (int i = 0; i < target.Length; i++)
                     {
-                        currentValues[i] = variables.CurrentValue;
+                        target.CurrentValues[i] = value.CurrentValue;
                     }
                     return null;
                 }
                 case Value_Type.STRARRAY:
                 {
-                    string[] currentStrValues = variables2.CurrentStrValues;
-                    for (int j = 0; j < variables2.Length; j++)
+                    for (int j = 0; j < target.Length; j++)
                     {
-                        currentStrValues[j] = variables.CurrentStrValue;
+                        target.CurrentStrValues[j] = value.CurrentStrValue;
                     }
                     return null;
                 }
             }
-            variables2.RefValue(variables);
+            target.RefValue(value);
             return null;
+
         }
 
         object IAstVisitor.Visit(BreakStatement breakStatement, int data)
@@ -559,15 +528,15 @@ namespace BRITEZA.IndexCenterCore
         object IAstVisitor.Visit(ConstExpression constExpression, int data)
         {
             Variables variables = new Variables();
-            ConstValue @const = constExpression.Const;
-            if (!float.IsNaN(@const.num))
+            ConstValue constValue = constExpression.Const;
+            if (!float.IsNaN(constValue.num))
             {
                 variables.ValueType = Value_Type.SINGLE;
-                variables.CurrentValue = @const.num;
+                variables.CurrentValue = constValue.num;
                 return variables;
             }
             variables.ValueType = Value_Type.STRING;
-            variables.CurrentStrValue = @const.val;
+            variables.CurrentStrValue = constValue.val;
             return variables;
         }
 
@@ -589,19 +558,16 @@ namespace BRITEZA.IndexCenterCore
             }
             for (int i = 0; i < declareStatement.varNames.Count; i++)
             {
-                string key = (string) declareStatement.varNames[i];
-                Variables variables = unit.SymTable[key];
-                object obj2 = declareStatement.varLengths[i].AcceptVisitor(this, data);
-                object obj3 = declareStatement.varValues[i].AcceptVisitor(this, data);
-                Variables variables2 = obj3 as Variables;
-                Variables variables3 = obj2 as Variables;
+                Variables variables = unit.SymTable[declareStatement.varNames[i]];
+                Variables length = declareStatement.varLengths[i].AcceptVisitor(this, data) as Variables;
+                Variables value = declareStatement.varValues[i].AcceptVisitor(this, data) as Variables;
                 // A scalar has no length and starts again from its declared value.
-                if (declareStatement.varLengths[i].IsNull && (variables2 != null))
+                if (declareStatement.varLengths[i].IsNull && (value != null))
                 {
-                    variables.RefValue(variables2);
+                    variables.RefValue(value);
                     continue;
                 }
-                if (((obj2 == null) || (obj3 == null)) || ((variables3 == null) || (variables2 == null)))
+                if ((length == null) || (value == null))
                 {
                     variables.Length = 0;
                     variables.CurrentStrValues = null;
@@ -613,23 +579,21 @@ namespace BRITEZA.IndexCenterCore
                     {
                         case Value_Type.ARRAY:
                         {
-                            variables.Length = (int) variables3.CurrentValue;
-                            float currentValue = variables2.CurrentValue;
+                            variables.Length = (int) length.CurrentValue;
                             variables.CurrentValues = new float[variables.Length];
                             for (int j = 0; j < variables.Length; j++)
                             {
-                                variables.CurrentValues[j] = currentValue;
+                                variables.CurrentValues[j] = value.CurrentValue;
                             }
                             break;
                         }
                         case Value_Type.STRARRAY:
                         {
-                            variables.Length = (int) variables3.CurrentValue;
-                            string str2 = variables2.CurrentStrValue;
+                            variables.Length = (int) length.CurrentValue;
                             variables.CurrentStrValues = new string[variables.Length];
                             for (int k = 0; k < variables.Length; k++)
                             {
-                                variables.CurrentStrValues[k] = str2;
+                                variables.CurrentStrValues[k] = value.CurrentStrValue;
                             }
                             break;
                         }
@@ -646,31 +610,30 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         object IAstVisitor.Visit(ExpressionStatement expressionStatement, int data)
         {
-            bool flag = false;
+            bool isDrawing = false;
             Dictionary<string, FUNC_DEF> functionsDefList = Globals.FunctionsDefList;
             if (expressionStatement.SingleExpression is FunExpression)
             {
                 FunExpression singleExpression = (FunExpression) expressionStatement.SingleExpression;
                 if (functionsDefList.ContainsKey(singleExpression.FUN) && (functionsDefList[singleExpression.FUN].FunctionType == FUN_TYPE.IS_Drawing))
                 {
-                    flag = true;
+                    isDrawing = true;
                 }
             }
-            if (flag && !this.calcForDrawing)
+            if (isDrawing && !this.calcForDrawing)
             {
                 return null;
             }
-            int num = expressionStatement.Id;
-            object obj2 = expressionStatement.SingleExpression.AcceptVisitor(this, num);
-            if (!flag && (obj2 != null))
+            int id = expressionStatement.Id;
+            Variables value = (Variables) expressionStatement.SingleExpression.AcceptVisitor(this, id);
+            if (!isDrawing && (value != null))
             {
-                Variables variables = (Variables) obj2;
                 // Assumes expressionStatement.Id is at least 1 and within OutputList. An Id of 0
                 // would index -1.
-                OutputLines lines = this.unit.OutputList[num - 1];
-                lines.RefValue(variables);
+                this.unit.OutputList[id - 1].RefValue(value);
             }
             return null;
+
         }
 
         /// <summary>
@@ -680,25 +643,22 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         object IAstVisitor.Visit(ForStatement forStatement, int data)
         {
-            INode node = forStatement.LoopStatement;
-            object obj2 = forStatement.PreValue.AcceptVisitor(this, data);
-            object obj3 = forStatement.PostValue.AcceptVisitor(this, data);
-            if ((obj2 != null) && (obj3 != null))
+            INode body = forStatement.LoopStatement;
+            Variables start = (Variables) forStatement.PreValue.AcceptVisitor(this, data);
+            Variables stop = (Variables) forStatement.PostValue.AcceptVisitor(this, data);
+            if ((start != null) && (stop != null))
             {
-                Variables variables = (Variables) obj2;
-                Variables variables2 = (Variables) obj3;
-                float currentValue = variables.CurrentValue;
-                float num2 = variables2.CurrentValue;
+                float end = stop.CurrentValue;
                 if (forStatement.Increase)
                 {
                     // Float stepping is exact only while values stay within float integer
                     // precision.
-                    for (float f3 = currentValue; f3 <= num2; f3 += 1f)
+                    for (float i = start.CurrentValue; i <= end; i += 1f)
                     {
-                        this.unit.SymTable[forStatement.LoopVar].CurrentValue = f3;
-                        for (INode node2 = node; (node2 != Statement.Null) && (node2 != null); node2 = node2.Sibling)
+                        this.unit.SymTable[forStatement.LoopVar].CurrentValue = i;
+                        for (INode node = body; (node != Statement.Null) && (node != null); node = node.Sibling)
                         {
-                            node2.AcceptVisitor(this, data);
+                            node.AcceptVisitor(this, data);
                             // break clears the flag and leaves the whole loop. continue clears it
                             // and skips the remaining sibling statements for this pass.
                             if (this.isbreak)
@@ -712,25 +672,24 @@ namespace BRITEZA.IndexCenterCore
                                 break;
                             }
                         }
-                        obj3 = forStatement.PostValue.AcceptVisitor(this, data);
-                        variables2 = (Variables) obj3;
+                        stop = (Variables) forStatement.PostValue.AcceptVisitor(this, data);
                         // If the end expression stops evaluating, the loop stops instead of
                         // running on with the old bound.
-                        if (variables2 == null)
+                        if (stop == null)
                         {
                             break;
                         }
-                        num2 = variables2.CurrentValue;
+                        end = stop.CurrentValue;
                     }
                 }
                 else
                 {
-                    for (float f4 = currentValue; f4 >= num2; f4 -= 1f)
+                    for (float i = start.CurrentValue; i >= end; i -= 1f)
                     {
-                        this.unit.SymTable[forStatement.LoopVar].CurrentValue = f4;
-                        for (INode node3 = node; (node3 != Statement.Null) && (node3 != null); node3 = node3.Sibling)
+                        this.unit.SymTable[forStatement.LoopVar].CurrentValue = i;
+                        for (INode node = body; (node != Statement.Null) && (node != null); node = node.Sibling)
                         {
-                            node3.AcceptVisitor(this, data);
+                            node.AcceptVisitor(this, data);
                             if (this.isbreak)
                             {
                                 this.isbreak = false;
@@ -742,13 +701,12 @@ namespace BRITEZA.IndexCenterCore
                                 break;
                             }
                         }
-                        obj3 = forStatement.PostValue.AcceptVisitor(this, data);
-                        variables2 = (Variables) obj3;
-                        if (variables2 == null)
+                        stop = (Variables) forStatement.PostValue.AcceptVisitor(this, data);
+                        if (stop == null)
                         {
                             break;
                         }
-                        num2 = variables2.CurrentValue;
+                        end = stop.CurrentValue;
                     }
                 }
             }
@@ -764,20 +722,20 @@ namespace BRITEZA.IndexCenterCore
             Expression[] paramList = funExpression.ParamList;
             FUNC_DEF func_def = Globals.FunctionsDefList[funExpression.FUN];
             string key = func_def.FunctionNames[0];
-            MethodInfo info = Globals.FunctionList[key];
+            MethodInfo method = Globals.FunctionList[key];
             FastInvokeHandler handler = Globals.FunctionExeDic[key];
-            Type returnType = info.ReturnType;
-            object obj3 = null;
+            Type returnType = method.ReturnType;
+            object result = null;
             try
             {
-                object[] parameters = this.AnalyseParas(info, paramList);
+                object[] parameters = this.AnalyseParas(method, paramList);
                 int length = (parameters == null) ? 0 : parameters.Length;
-                int num2 = (paramList == null) ? 0 : paramList.Length;
+                int argCount = (paramList == null) ? 0 : paramList.Length;
                 // With no converted arguments, the call goes ahead only when the formula also
                 // passed none. This rejects calls whose arguments failed to convert.
                 if (length == 0)
                 {
-                    if (num2 != length)
+                    if (argCount != length)
                     {
                         return null;
                     }
@@ -787,80 +745,76 @@ namespace BRITEZA.IndexCenterCore
                     // A self-defined function called with one argument gets -1 in its second and
                     // third parameter slots. This assumes the method declares at least three
                     // parameters.
-                    if ((func_def.FunctionType == FUN_TYPE.IS_Self_Define_Function) && (num2 == 1))
+                    if ((func_def.FunctionType == FUN_TYPE.IS_Self_Define_Function) && (argCount == 1))
                     {
                         parameters[1] = -1;
                         parameters[2] = -1;
-                        num2 = 3;
+                        argCount = 3;
                     }
                     // Drawing functions receive this statement's painting element as their last
                     // parameter. data is the 1-based statement id, so the lookup uses data-1.
                     if (func_def.FunctionType == FUN_TYPE.IS_Drawing)
                     {
-                        int num3 = data - 1;
-                        parameters[length - 1] = this.unit.PaintingElements[num3];
+                        parameters[length - 1] = this.unit.PaintingElements[data - 1];
                         // For DRAWICON, the third argument becomes a key. A number n becomes
                         // "DEF"+n, and a string s becomes "CUSTOM"+s.
                         if (func_def.FunctionNames[0] == "DRAWICON")
                         {
-                            object obj4 = parameters[2];
-                            string str = "";
-                            Type type = obj4.GetType();
+                            object icon = parameters[2];
+                            string iconKey = "";
+                            Type type = icon.GetType();
                             if (type == typeof(int))
                             {
-                                int num4 = (int) obj4;
-                                str = "DEF" + num4.ToString();
+                                iconKey = "DEF" + icon.ToString();
                             }
                             else if (type == typeof(string))
                             {
-                                string str2 = obj4 as string;
-                                str = "CUSTOM" + str2;
+                                iconKey = "CUSTOM" + icon;
                             }
-                            parameters[2] = str;
+                            parameters[2] = iconKey;
                         }
                     }
                 }
-                obj3 = handler(null, parameters);
+                result = handler(null, parameters);
             }
             catch
             {
                 return null;
             }
-            if (obj3 != null)
+            if (result != null)
             {
                 Variables target = new Variables();
                 // A float[] result is narrowed to its first element when the expression is typed
                 // SINGLE. Any other ExpValueType leaves target with its default type.
                 if (returnType == typeof(float[]))
                 {
-                    float[] numArray2 = (float[]) obj3;
+                    float[] values = (float[]) result;
                     switch (funExpression.ExpValueType)
                     {
                         case Value_Type.SINGLE:
-                            target.CurrentValue = numArray2[0];
+                            target.CurrentValue = values[0];
                             target.ValueType = Value_Type.SINGLE;
                             break;
 
                         case Value_Type.MULTIPLE:
-                            target.CurrentValues = numArray2;
+                            target.CurrentValues = values;
                             target.ValueType = Value_Type.MULTIPLE;
-                            target.Length = numArray2.Length;
+                            target.Length = values.Length;
                             break;
                     }
                     return target;
                 }
                 if (returnType == typeof(float))
                 {
-                    float num6 = (float) obj3;
-                    target.CurrentValue = num6;
+                    target.CurrentValue = (float) result;
                     target.ValueType = Value_Type.SINGLE;
                 }
                 else if (returnType == typeof(string))
                 {
-                    string strValue = (string) obj3;
-                    target.CurrentStrValue = strValue;
+                    target.CurrentStrValue = (string) result;
                     target.ValueType = Value_Type.STRING;
                 }
+
                 return target;
             }
             return null;
@@ -873,32 +827,32 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         object IAstVisitor.Visit(IDXExpression idxExpression, int data)
         {
-            string iDX = idxExpression.IDX;
+            string name = idxExpression.IDX;
             Variables target = null;
             Expression timeOffset = idxExpression.TimeOffset;
             if ((timeOffset != null) && (timeOffset != Expression.Null))
             {
-                Variables variables2 = (Variables) timeOffset.AcceptVisitor(this, data);
-                int index = (int) variables2.CurrentValue;
-                Variables variables3 = unit.SymTable[iDX];
-                if ((index > variables3.Length) || (index <= 0))
+                Variables offset = (Variables) timeOffset.AcceptVisitor(this, data);
+                int index = (int) offset.CurrentValue;
+                Variables symbol = unit.SymTable[name];
+                if ((index > symbol.Length) || (index <= 0))
                 {
                     return null;
                 }
-                switch (variables3.ValueType)
+                switch (symbol.ValueType)
                 {
                     case Value_Type.ARRAY:
                     case Value_Type.MULTIPLE:
                     {
                         target = new Variables();
-                        target.CurrentValue = variables3.CurrentValues[index - 1];
+                        target.CurrentValue = symbol.CurrentValues[index - 1];
                         target.ValueType = Value_Type.SINGLE;
                         break;
                     }
                     case Value_Type.STRARRAY:
                     {
                         target = new Variables();
-                        target.CurrentStrValue = variables3.CurrentStrValues[index - 1];
+                        target.CurrentStrValue = symbol.CurrentStrValues[index - 1];
                         target.ValueType = Value_Type.STRING;
                         break;
                     }
@@ -906,9 +860,8 @@ namespace BRITEZA.IndexCenterCore
             }
             else
             {
-                Variables variables4 = unit.SymTable[iDX];
                 target = new Variables();
-                target.CopyValue(variables4);
+                target.CopyValue(unit.SymTable[name]);
             }
             return target;
         }
@@ -920,11 +873,10 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         object IAstVisitor.Visit(IfElseStatement ifStatement, int data)
         {
-            object obj2 = ifStatement.Condition.AcceptVisitor(this, data);
-            if (obj2 != null)
+            Variables condition = (Variables) ifStatement.Condition.AcceptVisitor(this, data);
+            if (condition != null)
             {
-                Variables variables = (Variables) obj2;
-                if (variables.CurrentValue > 0f)
+                if (condition.CurrentValue > 0f)
                 {
                     for (INode node = ifStatement.TrueStatement; (node != Statement.Null) && (node != null); node = node.Sibling)
                     {
@@ -936,9 +888,10 @@ namespace BRITEZA.IndexCenterCore
                     }
                     return null;
                 }
-                for (INode node2 = ifStatement.FalseStatement; (node2 != Statement.Null) && (node2 != null); node2 = node2.Sibling)
+                for (INode node = ifStatement.FalseStatement; (node != Statement.Null) && (node != null); node = node.Sibling)
                 {
-                    node2.AcceptVisitor(this, data);
+                    node.AcceptVisitor(this, data);
+
                     if (this.isbreak || this.iscontinue)
                     {
                         return null;
@@ -956,38 +909,35 @@ namespace BRITEZA.IndexCenterCore
         {
             string invokeToken = invokeStringExp.InvokeToken;
             char[] separator = new char[] { '#', '$', '.' };
-            string[] strArray = invokeToken.Split(separator, StringSplitOptions.RemoveEmptyEntries);
+            string[] parts = invokeToken.Split(separator, StringSplitOptions.RemoveEmptyEntries);
             string name = "";
-            string str2 = "";
+            string line = "";
             switch (invokeStringExp.InvokeType)
             {
                 case InvokeStringType.WITHDOT:
-                    name = strArray[0];
-                    str2 = strArray[1];
-                    return this.traverseOtherNode(name, str2, invokeStringExp);
+                    name = parts[0];
+                    line = parts[1];
+                    return this.traverseOtherNode(name, line, invokeStringExp);
 
                 case InvokeStringType.WITHDOT_AND_POUND:
                 {
-                    name = strArray[0];
-                    str2 = strArray[2];
-                    DATA_TYPE dATA_TYPE = DATA_TYPE.DAY;
-                    dATA_TYPE = this.getValueTypeByString(str2);
-                    str2 = strArray[1];
+                    name = parts[0];
+                    DATA_TYPE period = this.getValueTypeByString(parts[2]);
+                    line = parts[1];
                     // The current time frame is swapped for the requested one while the other
                     // indicator runs, then restored, and the result is converted back onto the
                     // current frame's dates. The restore must come before the conversion, since
                     // the conversion reads Functions state.
                     DATA_TYPE dataType = Functions.DataType;
-                    Functions.DataType = dATA_TYPE;
-                    Variables variables = this.traverseOtherNode(name, str2, invokeStringExp);
+                    Functions.DataType = period;
+                    Variables variables = this.traverseOtherNode(name, line, invokeStringExp);
                     Functions.DataType = dataType;
-                    variables = this.changetoAnotherDATA_TYPE(variables, dATA_TYPE, dataType);
-                    return variables;
+                    return this.changetoAnotherDATA_TYPE(variables, period, dataType);
                 }
                 case InvokeStringType.WITHDOLLAR:
                 {
-                    name = strArray[0];
-                    str2 = strArray[1];
+                    name = parts[0];
+                    line = parts[1];
                     StockInfo s = new StockInfo();
                     // An "SZ" or "SH" prefix picks the market and is stripped from the code. Any
                     // other name is used as the code with the default market.
@@ -1005,31 +955,29 @@ namespace BRITEZA.IndexCenterCore
                     {
                         s.StockCode = name;
                     }
-                    return this.getOtherStockCodeData(str2.ToLower(), s);
+                    return this.getOtherStockCodeData(line.ToLower(), s);
                 }
                 case InvokeStringType.WITHNOTHING:
-                    name = strArray[0];
+                    name = parts[0];
                     // A bare name that is not a known indicator is looked up in the outside data
                     // sources. A known indicator yields its first output line.
                     if (!Globals.Global_SymTable.ContainsKey(name))
                     {
                         return this.getDataFromOtherSource(name);
                     }
-                    str2 = Globals.Global_SymTable[name].OutputList[0].Name;
-                    return this.traverseOtherNode(name, str2, invokeStringExp);
+                    line = Globals.Global_SymTable[name].OutputList[0].Name;
+                    return this.traverseOtherNode(name, line, invokeStringExp);
 
                 case InvokeStringType.WITHPOUND:
                 {
-                    name = strArray[0];
-                    DATA_TYPE valueTypeByString = DATA_TYPE.DAY;
-                    valueTypeByString = this.getValueTypeByString(strArray[1]);
-                    str2 = Globals.Global_SymTable[name].OutputList[0].Name;
-                    DATA_TYPE tYPE2 = Functions.DataType;
-                    Functions.DataType = valueTypeByString;
-                    Variables variables2 = this.traverseOtherNode(name, str2, invokeStringExp);
-                    Functions.DataType = tYPE2;
-                    variables2 = this.changetoAnotherDATA_TYPE(variables2, valueTypeByString, tYPE2);
-                    return variables2;
+                    name = parts[0];
+                    DATA_TYPE period = this.getValueTypeByString(parts[1]);
+                    line = Globals.Global_SymTable[name].OutputList[0].Name;
+                    DATA_TYPE dataType = Functions.DataType;
+                    Functions.DataType = period;
+                    Variables variables = this.traverseOtherNode(name, line, invokeStringExp);
+                    Functions.DataType = dataType;
+                    return this.changetoAnotherDATA_TYPE(variables, period, dataType);
                 }
             }
             return null;
@@ -1039,12 +987,12 @@ namespace BRITEZA.IndexCenterCore
         {
             Expression left = opExpression.Left;
             Expression right = opExpression.Right;
-            object obj2 = (left == null) ? null : left.AcceptVisitor(this, data);
-            object obj3 = (right == null) ? null : right.AcceptVisitor(this, data);
+            object leftValue = (left == null) ? null : left.AcceptVisitor(this, data);
+            object rightValue = (right == null) ? null : right.AcceptVisitor(this, data);
             Variables variables = null;
             try
             {
-                variables = this.Calc(obj2 as Variables, obj3 as Variables, opExpression.OpType);
+                variables = this.Calc(leftValue as Variables, rightValue as Variables, opExpression.OpType);
             }
             catch
             {
@@ -1063,13 +1011,11 @@ namespace BRITEZA.IndexCenterCore
             {
                 data = outputStatement.Id;
             }
-            object obj2 = outputStatement.AssignExpression.AcceptVisitor(this, data);
+            Variables value = (Variables) outputStatement.AssignExpression.AcceptVisitor(this, data);
             string outputToken = outputStatement.OutputToken;
-            if (obj2 != null)
+            if (value != null)
             {
-                Variables variables = (Variables) obj2;
-                Variables variables2 = unit.SymTable[outputToken];
-                variables2.RefValue(variables);
+                unit.SymTable[outputToken].RefValue(value);
             }
             else
             {
@@ -1094,13 +1040,13 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         object IAstVisitor.Visit(WhileDoStatement whiledoStatement, int data)
         {
-            bool flag = false;
+            bool running = false;
             Variables variables = (Variables) whiledoStatement.Condition.AcceptVisitor(this, data);
             if (variables != null)
             {
-                flag = variables.CurrentValue > 0f;
+                running = variables.CurrentValue > 0f;
             }
-            while (flag)
+            while (running)
             {
                 for (INode node = whiledoStatement.LoopStatement; (node != Statement.Null) && (node != null); node = node.Sibling)
                 {
@@ -1121,9 +1067,10 @@ namespace BRITEZA.IndexCenterCore
                 {
                     break;
                 }
-                flag = variables.CurrentValue > 0f;
+                running = variables.CurrentValue > 0f;
             }
             return null;
+
         }
 
         /// <summary>
@@ -1134,14 +1081,13 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         private Variables traverseOtherNode(string name, string line, InvokeStringExpression invokeStringExp)
         {
-            IComplieUnit unit = Globals.Global_SymTable[name];
-            INode treeNode = unit.TreeNode;
-            IAstVisitor visitor = new AstVisitor(unit, false);
-            Expression[] paramList = invokeStringExp.ParamList;
-            List<float> paras = this.AnalyseParasForInvokeString(paramList);
+            IComplieUnit otherUnit = Globals.Global_SymTable[name];
+            INode treeNode = otherUnit.TreeNode;
+            IAstVisitor visitor = new AstVisitor(otherUnit, false);
+            List<float> paras = this.AnalyseParasForInvokeString(invokeStringExp.ParamList);
             if (paras == null)
             {
-                List<Parameters> parasList = Globals.Global_SymTable[name].ParasList;
+                List<Parameters> parasList = otherUnit.ParasList;
                 for (int i = 0; i < parasList.Count; i++)
                 {
                     Parameters parameters = parasList[i];
@@ -1150,18 +1096,18 @@ namespace BRITEZA.IndexCenterCore
             }
             else
             {
-                List<Parameters> list3 = Globals.Global_SymTable[name].ParasList;
-                for (int j = 0; j < list3.Count; j++)
+                List<Parameters> parasList = otherUnit.ParasList;
+                for (int j = 0; j < parasList.Count; j++)
                 {
-                    Parameters parameters2 = list3[j];
+                    Parameters parameters = parasList[j];
                     if (j >= paras.Count)
                     {
-                        parameters2.CurrentValue = parameters2.DefaultValue;
+                        parameters.CurrentValue = parameters.DefaultValue;
                     }
                     else
                     {
                         float f = paras[j];
-                        parameters2.CurrentValue = ((f >= parameters2.MinValue) && (f <= parameters2.MaxValue)) ? f : parameters2.DefaultValue;
+                        parameters.CurrentValue = ((f >= parameters.MinValue) && (f <= parameters.MaxValue)) ? f : parameters.DefaultValue;
                     }
                 }
             }
@@ -1171,29 +1117,30 @@ namespace BRITEZA.IndexCenterCore
                 treeNode = treeNode.Sibling;
             }
             Variables target = null;
-            foreach (OutputLines lines2 in Globals.Global_SymTable[name].OutputList)
+            foreach (OutputLines outputLine in otherUnit.OutputList)
             {
-                if (lines2.Name == line)
+                if (outputLine.Name == line)
                 {
                     // A series line that produced nothing is skipped. If several lines share the
                     // name, the last one with data wins.
-                    if ((lines2.ValueType == Value_Type.MULTIPLE) && (lines2.CurrentValues == null))
+                    if ((outputLine.ValueType == Value_Type.MULTIPLE) && (outputLine.CurrentValues == null))
                     {
                         continue;
                     }
                     target = new Variables();
-                    target.CurrentValues = lines2.CurrentValues;
-                    target.CurrentValue = lines2.CurrentValue;
-                    target.ValueType = lines2.ValueType;
-                    target.Length = lines2.Length;
+                    target.CurrentValues = outputLine.CurrentValues;
+                    target.CurrentValue = outputLine.CurrentValue;
+                    target.ValueType = outputLine.ValueType;
+                    target.Length = outputLine.Length;
                     // A scalar output is widened to a constant series of DATACOUNT bars, so
                     // callers always get a series.
                     this.extendVarValuesByDATA_TYPE(target);
                 }
                 // Every output line is cleared after reading, so the next call on this shared unit
                 // starts empty. target keeps only a reference to the arrays that were taken.
-                lines2.Clear();
+                outputLine.Clear();
             }
+
             return target;
         }
     }
