@@ -85,10 +85,10 @@ namespace BRITEZA.IndexCenterCore
                 }
             }
             //赋值
-            StockInfo tmpS = Functions.StockInfo;
-            long tmpB = Functions.BeginDate;
-            long tmpE = Functions.EndDate;
-            DATA_TYPE tmpT = Functions.DataType;
+            StockInfo savedStock = Functions.StockInfo;
+            long savedBegin = Functions.BeginDate;
+            long savedEnd = Functions.EndDate;
+            DATA_TYPE savedType = Functions.DataType;
             Functions.BeginDate = beginDate;
             Functions.EndDate = endDate;
             Functions.StockInfo = s;
@@ -97,12 +97,12 @@ namespace BRITEZA.IndexCenterCore
 
             try //计算指标并设置返回结果集
             {
-                IAstVisitor vi = new AstVisitor(unit, drawing);
+                IAstVisitor visitor = new AstVisitor(unit, drawing);
                 // Statements are chained through Sibling, and the chain ends at either null or the
                 // Statement.Null sentinel.
-                for (; nodes != null && (object)nodes != (object)Statement.Null; nodes = nodes.Sibling)
+                for (; nodes != null && nodes != Statement.Null; nodes = nodes.Sibling)
                 {
-                    nodes.AcceptVisitor(vi, 0);
+                    nodes.AcceptVisitor(visitor, 0);
 
                 }
                 foreach (OutputLines o in unit.OutputList)
@@ -125,10 +125,10 @@ namespace BRITEZA.IndexCenterCore
                     bool hasKline = false;
                     {
                         int index = 0;{
-                        int peel_n1 = unit.PaintingElements.Count;            
+                        int elementCount = unit.PaintingElements.Count;            
                         
-                            int peel_n2 = irs.Lines.Count;                                                        
-                            for (int i = 0; i < peel_n1; i++)
+                            int lineCount = irs.Lines.Count;                                                        
+                            for (int i = 0; i < elementCount; i++)
                             {
                                 IPaintingElement ipe = unit.PaintingElements[i];
 
@@ -137,7 +137,7 @@ namespace BRITEZA.IndexCenterCore
                                 // Line placeholders in PaintingElements are replaced in order by
                                 // the computed lines. Surplus placeholders beyond the number of
                                 // lines are added unchanged.
-                                if (ipe.ElementType == PaintingElementType.Line && index < peel_n2 )
+                                if (ipe.ElementType == PaintingElementType.Line && index < lineCount )
                                 {
                                     ipe = irs.Lines[index++];
                                 }
@@ -157,10 +157,11 @@ namespace BRITEZA.IndexCenterCore
                         }
                         irs.ParasInfo = paras;
                         //恢复原参数
-                        Functions.BeginDate = tmpB;
-                        Functions.EndDate = tmpE;
-                        Functions.StockInfo = tmpS;
-                        Functions.DataType = tmpT;
+                        Functions.BeginDate = savedBegin;
+                        Functions.EndDate = savedEnd;
+                        Functions.StockInfo = savedStock;
+                        Functions.DataType = savedType;
+
                     }
                 }
             }

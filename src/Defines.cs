@@ -366,18 +366,18 @@ namespace BRITEZA.IndexCenterCore
 
             float[] res = new float[resLen];
 
-            int good = items.Length;
+            int itemCount = items.Length;
             int p = 0;
 
             float def = 0;
-            bool flag = false;
+            bool hasInfo = false;
             CustomIndexValueInfo info = null;
             // Without extra info, dates that have no item get 0. With info, they get NaN, or
             // defval when the type is FIRST.
             if (customIndexDic.ContainsKey(s))
             {
                 def = float.NaN;
-                flag = true;
+                hasInfo = true;
                 info = customIndexDic[s];
                 if (info.type == CustomIndexValueType.FIRST)
                 {
@@ -390,7 +390,7 @@ namespace BRITEZA.IndexCenterCore
             for (int i = 0; i < resLen; )
             {
                 // Once the items run out, every remaining date gets the current def.
-                if (p >= good)
+                if (p >= itemCount)
                 {
                     res[i++] = def;
                 }
@@ -405,7 +405,7 @@ namespace BRITEZA.IndexCenterCore
                     if (peek == datearray[i])
                     {
                         res[i] = items[p].value;
-                        if (flag && info != null && info.type == CustomIndexValueType.NO_FILLING)
+                        if (hasInfo && info != null && info.type == CustomIndexValueType.NO_FILLING)
                         {
                             def = items[p].value;
                         }                        
@@ -416,7 +416,7 @@ namespace BRITEZA.IndexCenterCore
                         // With NO_FILLING, a display date that has no item takes the value of the
                         // next pending item, whose date is later. That value is also carried into
                         // later gaps.
-                        if (flag && info != null && info.type == CustomIndexValueType.NO_FILLING)
+                        if (hasInfo && info != null && info.type == CustomIndexValueType.NO_FILLING)
                         {
                             def = items[p].value;
                         }

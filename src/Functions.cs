@@ -1380,7 +1380,7 @@ namespace BRITEZA.IndexCenterCore
                 return null;
             float[] r = new float[length];
             for (int i = 0; i < length; i++)
-                r[i] = (float)(H[i] - L[i]);
+                r[i] = H[i] - L[i];
             // The previous close is NaN on the first bar, so there TR falls back to high minus
             // low.
             float[] REFC = REF(C, new float[] { 1 });
@@ -1392,8 +1392,8 @@ namespace BRITEZA.IndexCenterCore
                 AL[i] = float.NaN;
                 if (!float.IsNaN(REFC[i]))
                 {
-                    AH[i] = (float)(H[i] - REFC[i]);
-                    AL[i] = (float)((float)(REFC[i] - L[i]));
+                    AH[i] = H[i] - REFC[i];
+                    AL[i] = REFC[i] - L[i];
                 }
             }
             // TR is the largest of high-low, high-previous close and previous close-low, and MAX
@@ -1703,11 +1703,11 @@ namespace BRITEZA.IndexCenterCore
                 // z=3 gives 1.
                 if (((x1 >= y1) && (x1 <= z1)) || ((x1 >= z1) && (x1 <= y1)))
                 {
-                    result[i] = true ? 1 : 0;
+                    result[i] = 1;
                 }
                 else
                 {
-                    result[i] = false ? 0 : 0;
+                    result[i] = 0;
                 }
             }
             return result;
@@ -1757,11 +1757,11 @@ namespace BRITEZA.IndexCenterCore
                 // cross.
                 if ((i_last < j_last) && (i_now > j_now))            //满足前一个比昨日小，并且现在的比现在的大
                 {
-                    result[i] = true ? 1 : 0;
+                    result[i] = 1;
                 }
                 else
                 {
-                    result[i] = false ? 1 : 0;
+                    result[i] = 0;
                 }
 
             }
@@ -1810,11 +1810,11 @@ namespace BRITEZA.IndexCenterCore
                 {
                     if (x1 != 0)
                     {
-                        result[i] = true ? y1 : z1;
+                        result[i] = y1;
                     }
                     else
                     {
-                        result[i] = false ? y1 : z1;
+                        result[i] = z1;
                     }
                 }
 
@@ -1839,11 +1839,11 @@ namespace BRITEZA.IndexCenterCore
             {
                 if (O[i] > C[i])
                 {
-                    result[i] = true ? 1 : 0;
+                    result[i] = 1;
                 }
                 else
                 {
-                    result[i] = false ? 1 : 0;
+                    result[i] = 0;
                 }
             }
             return result;
@@ -1865,11 +1865,11 @@ namespace BRITEZA.IndexCenterCore
             {
                 if (O[i] == C[i])
                 {
-                    result[i] = true ? 1 : 0;
+                    result[i] = 1;
                 }
                 else
                 {
-                    result[i] = false ? 1 : 0;
+                    result[i] = 0;
                 }
             }
             return result;
@@ -1903,11 +1903,11 @@ namespace BRITEZA.IndexCenterCore
             {
                 if (O[i] < C[i])
                 {
-                    result[i] = true ? 1 : 0;
+                    result[i] = 1;
                 }
                 else
                 {
-                    result[i] = false ? 1 : 0;
+                    result[i] = 0;
                 }
             }
             return result;
@@ -2040,16 +2040,16 @@ namespace BRITEZA.IndexCenterCore
                     // input give 0.
                     if ((x[i] > y[i]) && (x[i] < z[i]))
                     {
-                        result[i] = true ? 1 : 0;
+                        result[i] = 1;
                     }
                     else
                     {
-                        result[i] = false ? 1 : 0;
+                        result[i] = 0;
                     }
                 }
                 else
                 {
-                    result[i] = false ? 1 : 0;
+                    result[i] = 0;
                 }
             }
             // Clearing the parameters affects only local references, not the caller's arrays.

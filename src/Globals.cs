@@ -5,7 +5,7 @@ using BRITEZA.IDataProvision;
 
 namespace BRITEZA.IndexCenterCore
 {
-    public delegate object FastInvokeHandler(object target, object[] paramters);
+    public delegate object FastInvokeHandler(object target, object[] parameters);
     /// <summary>
     /// Static registry built once per process. It holds token spellings, keywords, function
     /// definitions and the reflected methods that run them. Word keys are upper-case, so the lexer

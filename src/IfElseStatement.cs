@@ -9,7 +9,7 @@ namespace BRITEZA.IndexCenterCore {
             get {
                 // An absent else branch is the shared null marker, so this compares references
                 // instead of checking for null.
-                return !Object.ReferenceEquals(FalseStatement, (Statement)Statement.Null);
+                return !Object.ReferenceEquals(FalseStatement, Statement.Null);
             }
         }
         public override object AcceptVisitor(IAstVisitor visitor, int data) {

@@ -32,15 +32,15 @@ namespace BRITEZA.IndexCenterCore
                 Token token;
                 switch (ch)
                 {
-                    case 9:
+                    case '\t':
                         continue;
-                    case 10:
-                    case 13:
+                    case '\n':
+                    case '\r':
                         HandleLineEnd((char)ch);
                         continue;
-                    case 32:
+                    case ' ':
                         continue;
-                    case (int)'/':
+                    case '/':
                         // A lone slash falls through to the division operator.
                         int peek = ReaderPeek();
                         if (peek == '/')
@@ -50,13 +50,13 @@ namespace BRITEZA.IndexCenterCore
                         }
                         token = ReadOperator('/');
                         break;
-                    case (int)'\"':
+                    case '\"':
                         token = ReadInvokeString();
                         break;
-                    case (int)'{':
+                    case '{':
                         ReadMultiLineComment();
                         continue;
-                    case (int)'\'':
+                    case '\'':
                         token = ReadString();
                         break;
                     default:
@@ -153,7 +153,7 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         private Token ReadDigit(char ch, int x)
         {
-            int num = Line;
+            int line = Line;
             sb.Length = 0;
             sb.Append(ch);
             string radix = null;
@@ -184,7 +184,7 @@ namespace BRITEZA.IndexCenterCore
                 if (sb.Length == 0)
                 {
                     sb.Append('0');
-                    errors.Error(num, x, "非法16进制数字字符");
+                    errors.Error(line, x, "非法16进制数字字符");
                 }
                 hex = true;
                 radix = "0x";
@@ -207,14 +207,14 @@ namespace BRITEZA.IndexCenterCore
                 nextChar = (char)ReaderPeek();
                 if (!char.IsDigit(nextChar))
                 {
-                    errors.Error(num, x, String.Format("错误的数字字符"));                    
+                    errors.Error(line, x, String.Format("错误的数字字符"));                    
                 }
                 else
                 {
                     real = true;
                     if (hex)
                     {
-                        errors.Error(num, x, String.Format("不允许出现16进制小数数字字符"));
+                        errors.Error(line, x, String.Format("不允许出现16进制小数数字字符"));
                     }
                     sb.Append('.');
                     while (char.IsDigit((char)ReaderPeek()))
@@ -252,37 +252,37 @@ namespace BRITEZA.IndexCenterCore
                 float d;
                 if (float.TryParse(digit, NumberStyles.Any, CultureInfo.InvariantCulture, out d))
                 {
-                    return new Token(TokenType.NUM, x, num, originalValue, d);
+                    return new Token(TokenType.NUM, x, line, originalValue, d);
                 }
                 else
                 {
-                    errors.Error(num, x, String.Format("{0} 无法转化为数字", digit));
-                    return new Token(TokenType.NUM, x, num, originalValue, 0.0f);
+                    errors.Error(line, x, String.Format("{0} 无法转化为数字", digit));
+                    return new Token(TokenType.NUM, x, line, originalValue, 0.0f);
                 }
             }
             else
             {
-                float value2;
+                float value;
                 if (hex)
                 {
                     uint d;
                     if (!uint.TryParse(digit, NumberStyles.HexNumber, null, out d))
                     {
 
-                        errors.Error(num, x, String.Format("{0} 无法转化为16进制数字", digit));
-                        return new Token(TokenType.NUM, x, num, originalValue.ToString(), 0.0f);
+                        errors.Error(line, x, String.Format("{0} 无法转化为16进制数字", digit));
+                        return new Token(TokenType.NUM, x, line, originalValue, 0.0f);
                     }
-                    value2 = (float)d;
+                    value = (float)d;
                 }
                 else
                 {
-                    if (!float.TryParse(digit, NumberStyles.Integer, null, out value2))
+                    if (!float.TryParse(digit, NumberStyles.Integer, null, out value))
                     {
-                        errors.Error(num, x, String.Format("{0} 无法转化为10进制数字", digit));
-                        return new Token(TokenType.NUM, x, num, originalValue.ToString(), 0.0f);
+                        errors.Error(line, x, String.Format("{0} 无法转化为10进制数字", digit));
+                        return new Token(TokenType.NUM, x, line, originalValue, 0.0f);
                     }
                 }
-                return new Token(TokenType.NUM, x, num, originalValue, (float)value2);
+                return new Token(TokenType.NUM, x, line, originalValue, value);
             }
         }
 
@@ -294,33 +294,33 @@ namespace BRITEZA.IndexCenterCore
         private Token ReadString()
         {
             int x = Col - 1;
-            int num = Line;
+            int line = Line;
             sb.Length = 0;
             originalValue.Length = 0;
             originalValue.Append('\'');
-            bool flag = false; int ch;
+            bool closed = false; int ch;
             while ((ch = ReaderRead()) != -1)
             {
                 char c = (char)ch;
                 if (c == '\'')
                 {
-                    flag = true;
+                    closed = true;
                     originalValue.Append('\'');
                     break;
                 }
                 if (c == '\n')
                 {
-                    errors.Error(num, x, String.Format("字符串里不允许出现换行符"));
+                    errors.Error(line, x, String.Format("字符串里不允许出现换行符"));
                     break;
                 }
                 originalValue.Append(c);
                 sb.Append(c);
             }
-            if (!flag && ch == -1)
+            if (!closed && ch == -1)
             {
-                errors.Error(num, x, String.Format("字符串中出现文件终结符"));
+                errors.Error(line, x, String.Format("字符串中出现文件终结符"));
             }
-            return new Token(TokenType.STRING, x, num, sb.ToString(), originalValue.ToString());
+            return new Token(TokenType.STRING, x, line, sb.ToString(), originalValue.ToString());
         }
 
         /// <summary>
@@ -329,34 +329,34 @@ namespace BRITEZA.IndexCenterCore
         private Token ReadInvokeString()
         {
             int x = Col - 1;
-            int num = Line;
+            int line = Line;
             sb.Length = 0;
             originalValue.Length = 0;
             originalValue.Append('"');
-            bool flag = false; int ch;
+            bool closed = false; int ch;
             while ((ch = ReaderRead()) != -1)
             {
                 char c = (char)ch;
                 if (c == '"')
                 {
-                    flag = true;
+                    closed = true;
                     originalValue.Append('"');
                     break;
                 }
                 if (c == '\n')
                 {
-                    errors.Error(num, x, String.Format("字符串里不允许出现换行符"));
+                    errors.Error(line, x, String.Format("字符串里不允许出现换行符"));
                     break;
                 }
 
                 originalValue.Append(c);
                 sb.Append(c);
             }
-            if (!flag && ch == -1)
+            if (!closed && ch == -1)
             {
-                errors.Error(num, x, String.Format("字符串中出现文件终结符"));
+                errors.Error(line, x, String.Format("字符串中出现文件终结符"));
             }
-            return new Token(TokenType.INVOKESTRING, x, num, sb.ToString().ToUpper(), originalValue.ToString());
+            return new Token(TokenType.INVOKESTRING, x, line, sb.ToString().ToUpper(), originalValue.ToString());
         }
 
         /// <summary>
@@ -368,7 +368,7 @@ namespace BRITEZA.IndexCenterCore
         {
             int x = Col - 1;
             int line = Line;
-            int peak;
+            int peek;
             switch (ch)
             {
                 case '+':
@@ -444,10 +444,10 @@ namespace BRITEZA.IndexCenterCore
                 case ',':
                     return new Token(TokenType.COMMA, x, line);
                 case '.':
-                    peak = ReaderPeek();
-                    // peak > 0 excludes the -1 end-of-input value. A digit after the dot makes
+                    peek = ReaderPeek();
+                    // peek > 0 excludes the -1 end-of-input value. A digit after the dot makes
                     // ".5" a number instead of a DOT token.
-                    if (peak > 0 && Char.IsDigit((char)peak))
+                    if (peek > 0 && Char.IsDigit((char)peek))
                         return ReadDigit('.', Col - 1);
                     return new Token(TokenType.DOT, x, line);
                 case ')':

@@ -113,7 +113,7 @@ namespace BRITEZA.IndexCenterCore
         {
             // Loops over the longer of x and y; the shorter series repeats its last value.
             int COUNT = x.Length >= y.Length ? x.Length : y.Length;
-            bool movetool = true;                     // 初始标志为MOVETO类型
+            bool moveTo = true;                     // 初始标志为MOVETO类型
             LineElement e = (LineElement)element;
             e.ExtendTag = type;
             e.PositionList = new List<PositionElement>();		// 线图的坐标必须是从小到大的！
@@ -144,16 +144,16 @@ namespace BRITEZA.IndexCenterCore
                     bool useStart;
 
                     // 所有的条件都为TRUE，且之前的条件也有TRUE的
-                    if (movetool && xValid == true)
+                    if (moveTo && xValid == true)
                     {
-                        movetool = false; // 当且仅当多个条件都为TRUE时，只有第一个为MOVETO类型
+                        moveTo = false; // 当且仅当多个条件都为TRUE时，只有第一个为MOVETO类型
                         useStart = true;
                     }
-                    else if (!movetool && yValid)
+                    else if (!moveTo && yValid)
                     {
                         useStart = false;
                     }
-                    else if (movetool || !xValid)
+                    else if (moveTo || !xValid)
                     {
                         continue;
                     }
@@ -180,7 +180,7 @@ namespace BRITEZA.IndexCenterCore
                         {
                             // A NaN start price skips the bar and leaves no start pending, so the
                             // next valid x opens the segment.
-                            movetool = true;
+                            moveTo = true;
                             continue;
                         }
 
@@ -201,7 +201,7 @@ namespace BRITEZA.IndexCenterCore
                         {
                             e.PositionList.Add(new PositionElement(i,tempY));
                             // A completed pair lets the next valid x open a new segment.
-                            movetool = true;
+                            moveTo = true;
                         }
 
                         

@@ -1628,7 +1628,7 @@ namespace BRITEZA.IndexCenterCore
             List<Expression> exprs = new List<Expression>();
             for (; l != null && l != Expression.Null; l = (Expression)l.Sibling)
             {
-                exprs.Add((Expression)l);
+                exprs.Add(l);
             }
             if (exprs.Count == 0) return null;
             else return exprs.ToArray();

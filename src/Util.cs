@@ -99,7 +99,7 @@ namespace BRITEZA.IndexCenterCore
         {
             float[] r = new float[x.Length];
             for (int i = 0; i < x.Length; i++)
-                r[i] = (float)Math.Round((double)x[i], 3, MidpointRounding.ToEven) == 0f ? 1f : 0f;
+                r[i] = (float)Math.Round(x[i], 3, MidpointRounding.ToEven) == 0f ? 1f : 0f;
             return r;
         }
 
