@@ -298,8 +298,8 @@ namespace BRITEZA.IndexCenterCore
             }
             // Both date arrays must cover the same stock and range as the one the values were
             // computed on, or the index walk reads values against the wrong bars.
-            long[] from_dates = Globals.ifscript.GetDateArray(Functions.StockInfo, from_type, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
-            long[] to_dates = Globals.ifscript.GetDateArray(Functions.StockInfo, to_type, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
+            long[] from_dates = Globals.dataProvider.GetDateArray(Functions.StockInfo, from_type, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
+            long[] to_dates = Globals.dataProvider.GetDateArray(Functions.StockInfo, to_type, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
             float[] values = new float[to_dates.Length];
             int toIndex = 0;
             int fromIndex = 0;
@@ -360,7 +360,7 @@ namespace BRITEZA.IndexCenterCore
             {
                 return null;
             }
-            long[] dateArray = Globals.ifscript.GetDateArray(Functions.StockInfo, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
+            long[] dateArray = Globals.dataProvider.GetDateArray(Functions.StockInfo, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
             float[] indexData = OtherIndexDataSource.GetIndexData(name, dateArray);
             if (indexData == null)
             {
@@ -377,9 +377,9 @@ namespace BRITEZA.IndexCenterCore
         {
             Variables variables = new Variables();
             variables.ValueType = Value_Type.MULTIPLE;
-            long[] dates = Globals.ifscript.GetDateArray(Functions.StockInfo, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
-            variables.CurrentValues = Globals.ifscript.GetQuoteData(s, data, Functions.BonusType, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
-            long[] otherDates = Globals.ifscript.GetDateArray(s, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
+            long[] dates = Globals.dataProvider.GetDateArray(Functions.StockInfo, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
+            variables.CurrentValues = Globals.dataProvider.GetQuoteData(s, data, Functions.BonusType, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
+            long[] otherDates = Globals.dataProvider.GetDateArray(s, Functions.DataType, Functions.BeginDate, Functions.EndDate, Signal.useRealData);
             // The other stock's own dates are the source, and the current stock's dates are the
             // target grid.
             variables = this.changeVarValuesByDate(variables, otherDates, dates);

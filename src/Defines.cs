@@ -279,7 +279,7 @@ namespace BRITEZA.IndexCenterCore
 
         private static IDataProvision.IDataProvider staticDataSource;
         /// <summary>
-        /// This property is write-only. Setting it also points Globals.ifscript at the same
+        /// This property is write-only. Setting it also points Globals.dataProvider at the same
         /// provider, so both always change together.
         /// </summary>
         public static IDataProvision.IDataProvider StaticDataSource
@@ -287,7 +287,7 @@ namespace BRITEZA.IndexCenterCore
             set
             {
                 staticDataSource = value;
-                Globals.ifscript = staticDataSource;
+                Globals.dataProvider = staticDataSource;
             }
         }
 

@@ -94,32 +94,32 @@ namespace BRITEZA.IndexCenterCore
         {
             // All price fetchers pass the same static context, so their arrays line up bar for bar
             // only while that context stays unchanged between calls.
-            float[] data = Globals.ifscript.GetQuoteData(s, "high", bonusType, type, beginDate, endDate, Signal.useRealData);
+            float[] data = Globals.dataProvider.GetQuoteData(s, "high", bonusType, type, beginDate, endDate, Signal.useRealData);
             return data;
         }
         public static float[] AMOUNT()
         {
-            float[] data = Globals.ifscript.GetQuoteData(s, "amount", bonusType, type, beginDate, endDate, Signal.useRealData);
+            float[] data = Globals.dataProvider.GetQuoteData(s, "amount", bonusType, type, beginDate, endDate, Signal.useRealData);
             return data;
         }
         public static float[] LOW()
         {
-            float[] data = Globals.ifscript.GetQuoteData(s, "low", bonusType, type, beginDate, endDate, Signal.useRealData);
+            float[] data = Globals.dataProvider.GetQuoteData(s, "low", bonusType, type, beginDate, endDate, Signal.useRealData);
             return data;
         }
         public static float[] OPEN()
         {
-            float[] data = Globals.ifscript.GetQuoteData(s, "open", bonusType, type, beginDate, endDate, Signal.useRealData);
+            float[] data = Globals.dataProvider.GetQuoteData(s, "open", bonusType, type, beginDate, endDate, Signal.useRealData);
             return data;
         }
         public static float[] CLOSE()
         {
-            float[] data = Globals.ifscript.GetQuoteData(s, "close", bonusType, type, beginDate, endDate, Signal.useRealData);
+            float[] data = Globals.dataProvider.GetQuoteData(s, "close", bonusType, type, beginDate, endDate, Signal.useRealData);
             return data;
         }
         public static float[] VOL()
         {
-            float[] data = Globals.ifscript.GetQuoteData(s, "vol", bonusType, type, beginDate, endDate, Signal.useRealData);
+            float[] data = Globals.dataProvider.GetQuoteData(s, "vol", bonusType, type, beginDate, endDate, Signal.useRealData);
             return data;
         }
 
@@ -138,7 +138,7 @@ namespace BRITEZA.IndexCenterCore
             // returns nothing, the code falls through to the typed lookup.
             if ((report_type == -1) && ((offset == -1)))
             {
-                TransferDataItem texta = Globals.ifscript.GetLatestQuoteFinanceData(s, data_id);
+                TransferDataItem texta = Globals.dataProvider.GetLatestQuoteFinanceData(s, data_id);
                 if (texta != null)
                 {
                     float value = texta.value;
@@ -152,7 +152,7 @@ namespace BRITEZA.IndexCenterCore
                 return 0;
             }
             REPORT_TYPE type = (REPORT_TYPE)report_type;
-            TransferDataItem text = Globals.ifscript.GetQuoteFinanceData(s, data_id, type, offset);
+            TransferDataItem text = Globals.dataProvider.GetQuoteFinanceData(s, data_id, type, offset);
             if (text != null)
             {
                 return text.value;
@@ -2436,7 +2436,7 @@ namespace BRITEZA.IndexCenterCore
         public static float CAPITAL()
         {
 
-            TransferDataItem texta = Globals.ifscript.GetLatestQuoteFinanceData(s, 59);
+            TransferDataItem texta = Globals.dataProvider.GetLatestQuoteFinanceData(s, 59);
 
             if (texta == null)
                 return 0;
@@ -2542,7 +2542,7 @@ namespace BRITEZA.IndexCenterCore
         /// <returns></returns>
         public static float[] DATE()
         {
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];
@@ -2693,7 +2693,7 @@ namespace BRITEZA.IndexCenterCore
             //暂时不支持 1-7分钟线
             if ((t >= 2) && t <= 7)
                 return null;
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];
@@ -2711,7 +2711,7 @@ namespace BRITEZA.IndexCenterCore
         /// <returns></returns>
         public static float[] DAYS1970()
         {
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];
@@ -2730,7 +2730,7 @@ namespace BRITEZA.IndexCenterCore
         /// <returns></returns>
         public static float[] HOUR()
         {
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];
@@ -2780,7 +2780,7 @@ namespace BRITEZA.IndexCenterCore
         /// <returns></returns>
         public static float[] MINUTE()
         {
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];
@@ -2798,7 +2798,7 @@ namespace BRITEZA.IndexCenterCore
             //暂时不支持 1-7分钟线
             if ((t >= 2) && t <= 7)
                 return null;
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];
@@ -2826,7 +2826,7 @@ namespace BRITEZA.IndexCenterCore
         }
         public static float[] TIME()
         {
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];
@@ -2844,7 +2844,7 @@ namespace BRITEZA.IndexCenterCore
 
         public static float[] TIME0()
         {
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];
@@ -2882,7 +2882,7 @@ namespace BRITEZA.IndexCenterCore
 
         public static float[] WEEKDAY()
         {
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];
@@ -2904,7 +2904,7 @@ namespace BRITEZA.IndexCenterCore
             //暂时不支持 1-7分钟线
             if ((t >= 2) && t <= 7)
                 return null;
-            long[] f = Globals.ifscript.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
+            long[] f = Globals.dataProvider.GetDateArray(s, type, beginDate, endDate, Signal.useRealData);
             if (f == null)
                 return null;
             float[] result = new float[f.Length];

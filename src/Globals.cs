@@ -21,7 +21,7 @@ namespace BRITEZA.IndexCenterCore
         static Dictionary<string, MethodInfo> param_check_fun = new Dictionary<string, MethodInfo>();
         
         static Dictionary<string, FastInvokeHandler> functionExeDic = new Dictionary<string, FastInvokeHandler>();
-        public static IDataProvider ifscript=null;
+        public static IDataProvider dataProvider=null;
         static Globals()
         {
             #region 初始化tokenList

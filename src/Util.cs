@@ -15,9 +15,9 @@ namespace BRITEZA.IndexCenterCore
         /// </summary>
         public static FastInvokeHandler GetMethodInvoker(MethodInfo method)
         {
-            return delegate(object target, object[] paramters)
+            return delegate(object target, object[] parameters)
             {
-                return method.Invoke(target, paramters);
+                return method.Invoke(target, parameters);
             };
         }
 

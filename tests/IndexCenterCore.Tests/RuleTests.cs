@@ -11,7 +11,7 @@ using static IndexCenterCore.Tests.TestFormula;
 namespace IndexCenterCore.Tests
 {
     /// <summary>
-    /// The rules, branches and error paths that the jobs rest on.
+    /// The rules, branches and error paths that the calls in CallerTests rest on.
     /// </summary>
     public class RuleTests
     {

@@ -12,9 +12,9 @@ using static IndexCenterCore.Tests.TestFormula;
 namespace IndexCenterCore.Tests
 {
     /// <summary>
-    /// One test for each job in JOBS.md, through the entry points a caller uses.
+    /// One test for each thing a caller does, through the entry points a caller uses.
     /// </summary>
-    public class JobTests
+    public class CallerTests
     {
         [Fact]
         public void CompileGivesTreeSymbolsLinesParametersAndElements()
