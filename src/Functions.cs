@@ -12,7 +12,7 @@ namespace BRITEZA.IndexCenterCore
         /// These statics select the security, period, adjustment and date range for every fetch
         /// below; they are shared by all callers and must be set before any data function runs.
         /// </summary>
-        static BRITEZA.IndexCenterCore.Common.DATA_TYPE type = BRITEZA.IndexCenterCore.Common.DATA_TYPE.DAILY_LINE;
+        static DATA_TYPE type = DATA_TYPE.DAILY_LINE;
         /// <summary>
         /// 当前操作证券类型
         /// </summary>
@@ -22,7 +22,7 @@ namespace BRITEZA.IndexCenterCore
             set { type = value; }
         }
 
-        static BRITEZA.IndexCenterCore.Common.StockInfo s;
+        static StockInfo s;
         /// <summary>
         /// 当前操作的证券
         /// </summary>
@@ -94,33 +94,27 @@ namespace BRITEZA.IndexCenterCore
         {
             // All price fetchers pass the same static context, so their arrays line up bar for bar
             // only while that context stays unchanged between calls.
-            float[] data = Globals.dataProvider.GetQuoteData(s, "high", bonusType, type, beginDate, endDate, Signal.useRealData);
-            return data;
+            return Globals.dataProvider.GetQuoteData(s, "high", bonusType, type, beginDate, endDate, Signal.useRealData);
         }
         public static float[] AMOUNT()
         {
-            float[] data = Globals.dataProvider.GetQuoteData(s, "amount", bonusType, type, beginDate, endDate, Signal.useRealData);
-            return data;
+            return Globals.dataProvider.GetQuoteData(s, "amount", bonusType, type, beginDate, endDate, Signal.useRealData);
         }
         public static float[] LOW()
         {
-            float[] data = Globals.dataProvider.GetQuoteData(s, "low", bonusType, type, beginDate, endDate, Signal.useRealData);
-            return data;
+            return Globals.dataProvider.GetQuoteData(s, "low", bonusType, type, beginDate, endDate, Signal.useRealData);
         }
         public static float[] OPEN()
         {
-            float[] data = Globals.dataProvider.GetQuoteData(s, "open", bonusType, type, beginDate, endDate, Signal.useRealData);
-            return data;
+            return Globals.dataProvider.GetQuoteData(s, "open", bonusType, type, beginDate, endDate, Signal.useRealData);
         }
         public static float[] CLOSE()
         {
-            float[] data = Globals.dataProvider.GetQuoteData(s, "close", bonusType, type, beginDate, endDate, Signal.useRealData);
-            return data;
+            return Globals.dataProvider.GetQuoteData(s, "close", bonusType, type, beginDate, endDate, Signal.useRealData);
         }
         public static float[] VOL()
         {
-            float[] data = Globals.dataProvider.GetQuoteData(s, "vol", bonusType, type, beginDate, endDate, Signal.useRealData);
-            return data;
+            return Globals.dataProvider.GetQuoteData(s, "vol", bonusType, type, beginDate, endDate, Signal.useRealData);
         }
 
 
@@ -138,11 +132,10 @@ namespace BRITEZA.IndexCenterCore
             // returns nothing, the code falls through to the typed lookup.
             if ((report_type == -1) && ((offset == -1)))
             {
-                TransferDataItem texta = Globals.dataProvider.GetLatestQuoteFinanceData(s, data_id);
-                if (texta != null)
+                TransferDataItem latest = Globals.dataProvider.GetLatestQuoteFinanceData(s, data_id);
+                if (latest != null)
                 {
-                    float value = texta.value;
-                    return value;
+                    return latest.value;
                 }
             }
             // A report type outside REPORT_TYPE gives 0, so a missing value and a true 0 look the
@@ -152,10 +145,10 @@ namespace BRITEZA.IndexCenterCore
                 return 0;
             }
             REPORT_TYPE type = (REPORT_TYPE)report_type;
-            TransferDataItem text = Globals.dataProvider.GetQuoteFinanceData(s, data_id, type, offset);
-            if (text != null)
+            TransferDataItem item = Globals.dataProvider.GetQuoteFinanceData(s, data_id, type, offset);
+            if (item != null)
             {
-                return text.value;
+                return item.value;
             }
             return 0;
         }
@@ -209,7 +202,7 @@ namespace BRITEZA.IndexCenterCore
         {
             float[] r = new float[x.Length];
             for (int i = 0; i < x.Length; i++)
-                r[i] = (float)Math.Abs(x[i]);
+                r[i] = Math.Abs(x[i]);
             return r;
         }
         public static float[] CEILING(float[] x)
@@ -810,9 +803,8 @@ namespace BRITEZA.IndexCenterCore
                 for (int i = 0; i < x.Length; i++)
                 {
                     r[i] = 1;
-                    foreach (var item in x)
+                    foreach (float value in x)
                     {
-                        float value = (float)item;
                         if (value > x[i])
                             r[i]++;
 
@@ -831,9 +823,8 @@ namespace BRITEZA.IndexCenterCore
                     else if (q.Count < n)
                         continue;
                     r[i] = 1;
-                    foreach (var item in q)
+                    foreach (float value in q)
                     {
-                        float value = (float)item;
                         if (value > x[i])
                             r[i]++;
 
@@ -960,9 +951,8 @@ namespace BRITEZA.IndexCenterCore
                     q.Dequeue();
                 q.Enqueue(x[i]);
                 r[i] = 1;
-                foreach (var item in q)
+                foreach (float value in q)
                 {
-                    float value = (float)item;
                     if (value < x[i])
                         r[i]++;
                 }
@@ -1105,8 +1095,8 @@ namespace BRITEZA.IndexCenterCore
         {
 
             int c = x.Length;
-            int x1 = z.Length;
-            int y1 = y.Length;
+            int zLength = z.Length;
+            int yLength = y.Length;
             float[] r = new float[c];
             for (int i = 0; i < c; i++)
                 r[i] = float.NaN;
@@ -1117,7 +1107,7 @@ namespace BRITEZA.IndexCenterCore
                     if ((x[i] != 0) && (!float.IsNaN(x[i])))
                     {
                         // A condition or value array of length 1 acts as a constant for every bar.
-                        if (x1 > 1)
+                        if (zLength > 1)
                             r[i] = z[i];
                         else
                             r[i] = z[0];
@@ -1138,7 +1128,7 @@ namespace BRITEZA.IndexCenterCore
                 {
                     if ((x[i] != 0) && (!float.IsNaN(x[i])))
                     {
-                        if (x1 > 1)
+                        if (zLength > 1)
                         {
                             // A true bar writes z to itself and the n bars after it; later false
                             // bars do not overwrite slots that are already filled.
@@ -1181,7 +1171,7 @@ namespace BRITEZA.IndexCenterCore
                 {
                     if ((x[i] != 0) && (!float.IsNaN(x[i])))
                     {
-                        if (x1 > 1)
+                        if (zLength > 1)
                         {
                             for (int j = 0; j < (1 - n); j++)
                             {
@@ -1205,7 +1195,7 @@ namespace BRITEZA.IndexCenterCore
                     {
                         if (float.IsNaN(r[i]))
                         {
-                            if (y1 > 1)
+                            if (yLength > 1)
                                 r[i] = y[i];
                             else
                                 r[i] = y[0];
@@ -1455,7 +1445,7 @@ namespace BRITEZA.IndexCenterCore
             List<float> r = new List<float>();
             if (n == 0)
                 n = x.Length;
-            float[] MAX = MA(x, n);
+            float[] average = MA(x, n);
             for (int i = 0; i < x.Length; i++)
             {
                 float s = 0;
@@ -1492,7 +1482,7 @@ namespace BRITEZA.IndexCenterCore
                         s1 += (j + 1);
                         s2 += (float)Math.Pow((j + 1), 2);
                     }
-                    s = s - s1 * MAX[i];
+                    s = s - s1 * average[i];
                     s2 = s2 - n * (float)Math.Pow((s1 / n), 2);
                     float value = 0;
                     if (s2 == 0)
@@ -1540,7 +1530,7 @@ namespace BRITEZA.IndexCenterCore
             List<float> r = new List<float>();
             if (n == 0)
                 n = x.Length;
-            float[] MAX = MA(x, n);
+            float[] average = MA(x, n);
             float[] SLOPEX = SLOPE(x, n);
             for (int i = 0; i < x.Length; i++)
             {
@@ -1569,7 +1559,7 @@ namespace BRITEZA.IndexCenterCore
                         sum += j + 1;
                     }
                     float N = sum / n;
-                    float value = MAX[i] - N * SLOPEX[i];
+                    float value = average[i] - N * SLOPEX[i];
                     r.Add(value);
                 }
 
@@ -2125,7 +2115,7 @@ namespace BRITEZA.IndexCenterCore
             if (n == 0)
                 n = x.Length;
             float[] result = new float[x.Length];
-            float[] MAX = MA(x, n);
+            float[] average = MA(x, n);
             // Only positions from index n-1 onward are filled; earlier positions keep 0.
             for (int i = x.Length; i >= n; i--)
             {
@@ -2133,7 +2123,7 @@ namespace BRITEZA.IndexCenterCore
                 float sum = 0;
                 for (int j = 1; j <= n; j++)
                 {
-                    sum += (float)Math.Abs(x[i - j] - MAX[i - 1]);
+                    sum += Math.Abs(x[i - j] - average[i - 1]);
                 }
                 result[i - 1] = sum / n;
             }
@@ -2155,16 +2145,16 @@ namespace BRITEZA.IndexCenterCore
             if (x.Length==0)
                 return null;
             float[] result = new float[x.Length];
-            float[] MAX = MA(x, n);
+            float[] average = MA(x, n);
             for (int i = x.Length; i >= n; i--)
             {
                 result[i - 1] = 0;
                 float sum = 0;
                 for (int j = 1; j <= n; j++)
                 {
-                    sum += (float)Math.Pow(x[i - j] - MAX[i - 1], 2);
+                    sum += (float)Math.Pow(x[i - j] - average[i - 1], 2);
                 }
-                result[i - 1] = Convert.ToSingle(sum);
+                result[i - 1] = sum;
             }
             return result;
         }
@@ -2207,19 +2197,19 @@ namespace BRITEZA.IndexCenterCore
             if (x.Length==0)
                 return null;
             float[] result = new float[x.Length];
-            float[] MAX = MA(x, n);
+            float[] average = MA(x, n);
             for (int i = x.Length; i >= n; i--)
             {
                 result[i - 1] = 0;
                 float sum = 0;
                 for (int j = 1; j <= n; j++)
                 {
-                    sum += (float)Math.Pow(x[i - j] - MAX[i - 1], 2);
+                    sum += (float)Math.Pow(x[i - j] - average[i - 1], 2);
                 }
                 // Sample variance divides by n-1. VARP below divides by n. Example with values 1,
                 // 2, 3: VAR gives 1 and VARP gives 0.667.
                 sum = sum / (n - 1);
-                result[i - 1] = Convert.ToSingle(sum);
+                result[i - 1] = sum;
             }
             return result;
         }
@@ -2232,7 +2222,7 @@ namespace BRITEZA.IndexCenterCore
             if (x.Length==0)
                 return null;
             float[] result = new float[x.Length];
-            float[] MAX = MA(x, n);
+            float[] average = MA(x, n);
             for (int i = x.Length; i >= n; i--)
             {
                 result[i - 1] = 0;
@@ -2240,10 +2230,10 @@ namespace BRITEZA.IndexCenterCore
 
                 for (int j = 1; j <= n; j++)
                 {
-                    sum += (float)Math.Pow(x[i - j] - MAX[i - 1], 2);
+                    sum += (float)Math.Pow(x[i - j] - average[i - 1], 2);
                 }
                 sum = sum / (n);
-                result[i - 1] = Convert.ToSingle(sum);
+                result[i - 1] = sum;
             }
             return result;
         }
@@ -2436,15 +2426,13 @@ namespace BRITEZA.IndexCenterCore
         public static float CAPITAL()
         {
 
-            TransferDataItem texta = Globals.dataProvider.GetLatestQuoteFinanceData(s, 59);
+            TransferDataItem latest = Globals.dataProvider.GetLatestQuoteFinanceData(s, 59);
 
-            if (texta == null)
+            if (latest == null)
                 return 0;
-            float value = texta.value;
             // The stored value is scaled down by 100 before it is returned; a missing record gives
             // 0.
-            value /= 100;
-            return value;
+            return latest.value / 100;
         }
 
 
@@ -2835,8 +2823,7 @@ namespace BRITEZA.IndexCenterCore
                 int hour = Util.GetHour(f[i]);
                 int minute = Util.GetMinute(f[i]);
                 // Result is hhmm without seconds. Example: 9:30 gives 930.
-                int sumtotal = hour * 100 + minute;
-                result[i] = sumtotal;
+                result[i] = hour * 100 + minute;
             }
 
             return result;
@@ -2854,8 +2841,7 @@ namespace BRITEZA.IndexCenterCore
                 int minute = Util.GetMinute(f[i]);
                 // Seconds since midnight, built from hour and minute only, so any seconds are
                 // dropped.
-                float sumtotal = hour * 3600 + minute * 60;
-                result[i] = sumtotal;
+                result[i] = hour * 3600 + minute * 60;
             }
 
             return result;
@@ -3061,8 +3047,7 @@ namespace BRITEZA.IndexCenterCore
 
             try
             {
-                string str = s.Substring(n, Math.Min(m, s.Length - n));
-                return str;
+                return s.Substring(n, Math.Min(m, s.Length - n));
             }
             catch
             {
@@ -3112,8 +3097,7 @@ namespace BRITEZA.IndexCenterCore
             try
             {
                 // Parsing uses the current culture; text that does not parse gives 0.
-                float f = float.Parse(s);
-                return f;
+                return float.Parse(s);
             }
             catch
             {
@@ -3180,8 +3164,7 @@ namespace BRITEZA.IndexCenterCore
             // Red ends up in the high byte. Example: r=255, g=0, b=16 gives "ff0010", which is
             // 16711696.
             string rgb= R+ G+ B;
-            float i = Convert.ToInt32(rgb,16);
-            return i;
+            return Convert.ToInt32(rgb,16);
         }
 
         private static string Addzero(string s)
