@@ -175,7 +175,6 @@ namespace BRITEZA.IndexCenterCore
 
         public override string ToString()
         {
-            StringBuilder sb = new StringBuilder();
             if (TimeOffset.IsNull)
             {
                 return string.Format("{0}", IDX);
@@ -267,8 +266,6 @@ namespace BRITEZA.IndexCenterCore
                 {
                     Expression exp = ParamList[i];
                     sb.Append(exp.ToString() + ",");
-                    // Reassigns only the local; the loop still indexes ParamList.
-                    exp = (Expression)exp.Sibling;
                 }
             }
             if (sb.Length != 0)

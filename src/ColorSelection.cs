@@ -22,9 +22,8 @@ namespace BRITEZA.IndexCenterCore
         {
             Color ret = ColorArray[pos];
             pos++;
-            // Wraps after index 9 to match the ten array entries. Resizing the array needs this
-            // bound changed too.
-            if (pos > 9)
+            // Wraps after the last entry.
+            if (pos >= ColorArray.Length)
             {
                 pos = 0;
             }

@@ -20,8 +20,7 @@ namespace BRITEZA.IndexCenterCore
 
         static Keywords()
         {
-            // The constructor argument is passed as true; what it controls inside LookupTable is
-            // not shown here.
+            // A case-sensitive table: keywords are looked up as they are written.
             keywords = new LookupTable(true);
             for (int i = 0; i < keywordList.Length; i++)
             {

@@ -25,7 +25,7 @@ namespace BRITEZA.IndexCenterCore
             }
 
             BMPElement e = (BMPElement)element;
-			e.PositionType = BRITEZA.IndexCenterCore.Common.PositionType.SinglePoint;
+			e.PositionType = PositionType.SinglePoint;
             e.BmpName = bmpName;
         }
 
@@ -46,7 +46,7 @@ namespace BRITEZA.IndexCenterCore
             GBKElement e = (GBKElement)element;
             e.FromColor = Util.GetColor(Convert.ToString((int)from,16));
             e.ToColor = Util.GetColor(Convert.ToString((int)to,16));
-			e.PositionType = BRITEZA.IndexCenterCore.Common.PositionType.SinglePoint;
+			e.PositionType = PositionType.SinglePoint;
             e.Tag = d == 0 || d == 1 ? d : 0;
 
         }
@@ -144,7 +144,7 @@ namespace BRITEZA.IndexCenterCore
                     bool useStart;
 
                     // 所有的条件都为TRUE，且之前的条件也有TRUE的
-                    if (moveTo && xValid == true)
+                    if (moveTo && xValid)
                     {
                         moveTo = false; // 当且仅当多个条件都为TRUE时，只有第一个为MOVETO类型
                         useStart = true;
@@ -383,11 +383,11 @@ namespace BRITEZA.IndexCenterCore
 
 			if (type == 0) // 如果是主图
 			{
-				e.PositionType = BRITEZA.IndexCenterCore.Common.PositionType.DayLineMainFrame;
+				e.PositionType = PositionType.DayLineMainFrame;
 			}
 			else
 			{
-				e.PositionType = BRITEZA.IndexCenterCore.Common.PositionType.DayLineChildFrame;
+				e.PositionType = PositionType.DayLineChildFrame;
 			}
 
 			if (dyValue != 0 && !float.IsNaN(dyValue))
