@@ -161,7 +161,6 @@ namespace BRITEZA.IndexCenterCore
                         Functions.EndDate = savedEnd;
                         Functions.StockInfo = savedStock;
                         Functions.DataType = savedType;
-
                     }
                 }
             }

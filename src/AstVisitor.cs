@@ -165,7 +165,6 @@ namespace BRITEZA.IndexCenterCore
                 args[i] = arg;
             }
             return args;
-
         }
 
         /// <summary>
@@ -231,7 +230,6 @@ namespace BRITEZA.IndexCenterCore
                 else
                 {
                     if ((leftType != Value_Type.STRING) || (rightType != Value_Type.STRING))
-
                     {
                         return null;
                     }
@@ -508,7 +506,6 @@ namespace BRITEZA.IndexCenterCore
             }
             target.RefValue(value);
             return null;
-
         }
 
         object IAstVisitor.Visit(BreakStatement breakStatement, int data)
@@ -633,7 +630,6 @@ namespace BRITEZA.IndexCenterCore
                 this.unit.OutputList[id - 1].RefValue(value);
             }
             return null;
-
         }
 
         /// <summary>
@@ -814,7 +810,6 @@ namespace BRITEZA.IndexCenterCore
                     target.CurrentStrValue = (string) result;
                     target.ValueType = Value_Type.STRING;
                 }
-
                 return target;
             }
             return null;
@@ -891,7 +886,6 @@ namespace BRITEZA.IndexCenterCore
                 for (INode node = ifStatement.FalseStatement; (node != Statement.Null) && (node != null); node = node.Sibling)
                 {
                     node.AcceptVisitor(this, data);
-
                     if (this.isbreak || this.iscontinue)
                     {
                         return null;
@@ -1070,7 +1064,6 @@ namespace BRITEZA.IndexCenterCore
                 running = variables.CurrentValue > 0f;
             }
             return null;
-
         }
 
         /// <summary>
@@ -1140,7 +1133,6 @@ namespace BRITEZA.IndexCenterCore
                 // starts empty. target keeps only a reference to the arrays that were taken.
                 outputLine.Clear();
             }
-
             return target;
         }
     }
